@@ -5,6 +5,7 @@ using MiveVex.Event;
 using MiveVex.Achievement;
 using MiveVex;
 using MiveVex.State;
+using AchievementTypes = MiveVex.Achievement.AchievementTypes;
 
 /// <summary>
 /// Pad on the track that accelerates or launches whatever enters it; one trigger per pass, re-armed

@@ -32,11 +32,11 @@ public class FreePlayAdButton : MonoBehaviour
                     Debug.Log("The AdFreePlay ad was successfully shown.");
                     // Finished and Skipped both start the stage, so skipping the ad still grants
                     // the play.
-                    Singleton<MainUIController>.Instance.PlayStage(this.chapter, this.uiOrder, isFreeMode: false);
+                    Singleton<MainUIController>.Instance.PlayStage(this.chapter, this.uiOrder, isPurchasedChapter: false);
                     break;
                 case ShowResult.Skipped:
                     Debug.Log("The AdFreePlay ad was skipped before reaching the end.");
-					Singleton<MainUIController>.Instance.PlayStage(this.chapter, this.uiOrder, isFreeMode: false);
+					Singleton<MainUIController>.Instance.PlayStage(this.chapter, this.uiOrder, isPurchasedChapter: false);
 					break;
                 case ShowResult.Failed:
                     // On failure the stage does not start and the player is not notified.
@@ -45,6 +45,6 @@ public class FreePlayAdButton : MonoBehaviour
                 default:
                     break;
             }
-        }, isFreeMode: false);
+        }, isSkipMission: false);
     }
 }

@@ -7,8 +7,8 @@ public class GalleryImage
 	public string name;
 	public string artist;
 	public int year;
-	public REWARD_TYPE rewardType;
-	public enum REWARD_TYPE{COIN, JEWEL};
+	public RewardType rewardType;
+	public enum RewardType{COIN, JEWEL};
 	public int rewardAmount;
 	public bool isRewardGot;
 	public string imagePath;

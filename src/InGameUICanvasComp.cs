@@ -163,7 +163,7 @@ public class InGameUICanvasComp : Singleton<InGameUICanvasComp> {
         Timing.KillCoroutines(InGameUICanvasComp.CoroutineTag);
         HideAllPopup();
         AdBoxAnimator.SetTrigger("On");
-        if (adbox == AdBox.AdBoxType.Normal) {
+        if (adbox == AdBox.AdBoxType.Min5) {
             AdBoxText.text = "RARE BOX!";
         }
         else if (adbox == AdBox.AdBoxType.Min30) {

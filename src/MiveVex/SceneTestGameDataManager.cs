@@ -9,7 +9,7 @@ using UnityEngine;
 
 namespace MiveVex
 {
-    public class SceneTestGameDataManager : MoreMountains.Tools.Singleton<SceneTestGameDataManager>, DataManagerBase
+    public class SceneTestGameDataManager : MoreMountains.Tools.Singleton<SceneTestGameDataManager>, DataManagerBase, Manager.IFixedUpdateByManager
     {
         private float _updateAchievementInterval = 5;//달성도 업데이트 주기. 주기마다 달성도 업데이트
 
@@ -166,7 +166,7 @@ namespace MiveVex
         /// running time use delta time while singleon object is to be loaded
         /// Because it can be different according to devices, so add more delta time to start point
         /// </summary>
-        public void FixedUpdate()
+        public void FixedUpdateByManager()
         {
             // Run time only accumulates while a LevelManager exists and is active, so menus and
             // loading screens are not counted.
@@ -320,7 +320,7 @@ namespace MiveVex
         {
             // This grants the same bonus as a finished ad, without showing one.
             totalCoin += ingameTotalCoin + missionCompleteCoinReward;
-            ingameTotalCoin += ingameTotalCoin + missionCompleteCoinReward + missionCompleteCoinReward;
+            ingameTotalCoin += ingameTotalCoin + missionCompleteCoinReward;
             SaveCoinToRepositiory();
 
             successCallback.Invoke();

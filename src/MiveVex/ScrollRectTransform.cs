@@ -101,7 +101,7 @@ namespace MiveVex
             {
                 // Easing always covers exactly one unit, so SnapTo moves one step regardless of
                 // how far targetIdx is.
-                float EasedX = lnrgame.Ease.EaseInCubic(t, 0, unitX, SnapTime);
+                float EasedX = garvirel.Ease.EaseInCubic(t, 0, unitX, SnapTime);
 
                 if (isRight)
                 {

@@ -150,7 +150,7 @@ namespace MiveVex.State
 			// A Landing character replaces the perfect threshold with its level value and raises
 			// the okay threshold by the same amount. Board bonuses are added on top after this, so
 			// the order matters.
-			if(player.characterData.MyAbilityType == CharacterData.CharacterAbilityType.Landing)
+			if(player.characterData.MyAbilityType == CharacterData.AbilityType.Landing)
 			{
 				perfectAngle = player.characterData.MaxAbilityByCurrentLevel;
 				greatAngle = 70 + player.characterData.AbilityAddedValueByLevel;
@@ -173,7 +173,7 @@ namespace MiveVex.State
 					// last FixedUpdate, so on the first landing it may still be zero, and then no
 					// boost is added.
 					player.rigidbodyInterface.Velocity += _currentForwardVelocity.normalized * 1f;
-					if (player.characterData.MyAbilityType == CharacterData.CharacterAbilityType.Landing) {
+					if (player.characterData.MyAbilityType == CharacterData.AbilityType.Landing) {
 						foreach (var a in player.colorComponent.MaxLvAnims) {
 							a.SetTrigger ("On");
 						}

@@ -1,0 +1,85 @@
+using MiveVex;
+using MiveVex.Event;
+using MoreMountains.Tools;
+using UnityEngine;
+using AchievementGameEventType = MiveVex.Achievement.AchievementGameEventType;
+using AchievementTypes = MiveVex.Achievement.AchievementTypes;
+
+/// <summary>
+/// Takes the pickups the rider touches: coins are paid through the data manager (shown as "+N"
+/// over the rider and added to the fever gauge), a heart heals, an artifact gives a gallery piece,
+/// and fly, centre fly and rocket items start their ride.
+/// </summary>
+public class CollectorComponent : MonoBehaviour
+{
+    SnowBoardPlayer player;
+    DataManagerBase dataManager;
+
+    void Awake()
+    {
+        player = GetComponent<SnowBoardPlayer>();
+        if (Singleton<GameDataManager>.IsExist())
+        {
+            dataManager = GameDataManager.Instance;
+        }
+        else
+        {
+            dataManager = SceneTestGameDataManager.Instance;
+        }
+    }
+
+    void OnTriggerEnter(Collider other)
+    {
+        ItemComponent item = other.GetComponent<ItemComponent>();
+        if (item == null || !item.gameObject.activeSelf || player.isDead)
+        {
+            return;
+        }
+        item.gameObject.SetActive(false);
+
+        int coinsBefore = dataManager.ingameTotalCoin;
+        switch (item.Type)
+        {
+            case ItemType.BronzeCoin:
+                dataManager.ObtainBronzeCoin();
+                break;
+            case ItemType.SilverCoin:
+                dataManager.ObtainSilverCoin();
+                break;
+            case ItemType.GoldCoin:
+                dataManager.ObtainGoldCoin();
+                break;
+            case ItemType.Heart:
+                player.healthComponent.GetHeartItem();
+                EventManager.TriggerEvent(new AchievementEvent(AchievementGameEventType.GetHeart, 1, AchievementTypes.AddProgress));
+                break;
+            case ItemType.Artifact:
+                if (dataManager.isPossibleToGetArtifact())
+                {
+                    dataManager.ObtainArtifact();
+                    Singleton<InGameUICanvasComp>.Instance.ObtainArtifact();
+                }
+                break;
+            case ItemType.Fly:
+                player.StartFly();
+                break;
+            case ItemType.CenterFly:
+                player.StartCenterFly();
+                break;
+            case ItemType.Rocket:
+                player.StartRocket();
+                break;
+        }
+
+        int earned = dataManager.ingameTotalCoin - coinsBefore;
+        if (earned > 0)
+        {
+            player.ShowCoinText(earned);
+            player.feverComponent.AddGauge(earned);
+            if (!player.isGround)
+            {
+                EventManager.TriggerEvent(new AchievementEvent(AchievementGameEventType.JumpGetCoin, 1, AchievementTypes.AddProgress));
+            }
+        }
+    }
+}

@@ -1,0 +1,41 @@
+// Stand-in for the More Mountains tools' Singleton<T>: one instance a type, found in the scene or made on demand.
+using UnityEngine;
+
+namespace MoreMountains.Tools
+{
+    public class Singleton<T> : MonoBehaviour where T : Component
+    {
+        protected static T _instance;
+
+        public static T Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    _instance = FindObjectOfType<T>();
+                    if (_instance == null)
+                    {
+                        GameObject obj = new GameObject(typeof(T).Name);
+                        _instance = obj.AddComponent<T>();
+                    }
+                }
+                return _instance;
+            }
+        }
+
+        public static bool IsExist()
+        {
+            if (_instance == null)
+            {
+                _instance = FindObjectOfType<T>();
+            }
+            return _instance != null;
+        }
+
+        protected virtual void Awake()
+        {
+            _instance = this as T;
+        }
+    }
+}

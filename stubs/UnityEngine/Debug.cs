@@ -1,0 +1,62 @@
+// Stand-in for Unity's UnityEngine.Debug: messages go to the console.
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static bool isDebugBuild
+        {
+            get { return true; }
+        }
+
+        public static void Log(object message)
+        {
+            Console.WriteLine(message);
+        }
+
+        public static void LogFormat(string format, params object[] args)
+        {
+            Console.WriteLine(format, args);
+        }
+
+        public static void LogWarning(object message)
+        {
+            Console.WriteLine("Warning: " + message);
+        }
+
+        public static void LogError(object message)
+        {
+            Console.Error.WriteLine("Error: " + message);
+        }
+
+        public static void LogException(Exception exception)
+        {
+            Engine.LogException(exception);
+        }
+
+        public static void Assert(bool condition)
+        {
+            if (!condition)
+            {
+                LogError("Assertion failed");
+            }
+        }
+
+        public static void DrawRay(Vector3 start, Vector3 dir)
+        {
+        }
+
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color)
+        {
+        }
+
+        public static void DrawLine(Vector3 start, Vector3 end)
+        {
+        }
+
+        public static void DrawLine(Vector3 start, Vector3 end, Color color)
+        {
+        }
+    }
+}
