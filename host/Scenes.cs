@@ -12,7 +12,11 @@ namespace Host
 
         private static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>
         {
-            { "main_runtime", () => Persistent.Ensure() },
+            { "main_runtime", MenuScene.Build },
+            { "Opening", OpeningScene.Build },
+            { "Arctic", LevelScene.Build },
+            { "Tutorial-Arctic", TutorialScene.Build },
+            { "Debug", DebugScene.Build },
         };
 
         public static void Build(string name)
@@ -54,7 +58,8 @@ namespace Host
     public static class Prefabs
     {
         private static readonly Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
-        private static readonly Dictionary<string, Func<GameObject>> builders = new Dictionary<string, Func<GameObject>>();
+        // each scene's file builds the prefabs that its scripts and data name, or returns null
+        private static readonly Func<string, GameObject>[] providers = { MenuScene.Prefab, LevelScene.Prefab };
 
         public static void Clear()
         {
@@ -65,11 +70,14 @@ namespace Host
         {
             if (!made.TryGetValue(path, out GameObject prefab) || prefab == null)
             {
-                if (!builders.TryGetValue(path, out Func<GameObject> build))
+                foreach (Func<string, GameObject> provider in providers)
+                {
+                    prefab = prefab ?? provider(path);
+                }
+                if (prefab == null)
                 {
                     return null;
                 }
-                prefab = build();
                 made[path] = prefab;
             }
             return prefab;
