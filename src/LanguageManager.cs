@@ -382,6 +382,17 @@ public class LanguageManager : Singleton<LanguageManager>
         var request = new LogEventRequest().SetEventKey("getLanguageDic");
         request.Send((response) =>
         {
+            if (response.HasErrors)
+            {
+                // No table from the server: the built-in texts, keyed as the server's are (t000 onward).
+                AllLanguageDict = new Dictionary<string, Dictionary<string, string>>
+                {
+                    { "KR", MakeLocalizedTutorialDict(tutorial_KR) }, { "JP", MakeLocalizedTutorialDict(tutorial_JP) },
+                    { "CN", MakeLocalizedTutorialDict(tutorial_CN) }, { "TW", MakeLocalizedTutorialDict(tutorial_TW) },
+                    { "EN", MakeLocalizedTutorialDict(tutorial_EN) },
+                };
+                return;
+            }
             GSData scriptData = response.ScriptData.GetGSData("data");
             PlayerPrefs.SetString(savedStringKey, scriptData.JSON);
             InitLanguageStrings(scriptData.JSON);

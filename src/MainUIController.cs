@@ -184,8 +184,8 @@ public class MainUIController : Singleton<MainUIController>
         }
 
         // A per-instance copy of the background material, so the colour changes below do not alter
-        // the shared material asset.
-        BackImage.material = new Material(BackImage.material);
+        // the shared material asset; FocusStage lerps it as bgMaterial.
+        bgMaterial = BackImage.material = new Material(BackImage.material);
         
         TitleTextContainer.SetStages(serverChapterList);
         DotIndicator.SetStages(serverChapterList);
@@ -912,9 +912,9 @@ public class MainUIController : Singleton<MainUIController>
         // short of t == moveTime.
         isFocusing = false;
         spawnContainer.localPosition = new Vector3(originPos.x, originPos.y, originPos.z + zDelta);
-        currentStageIdx = targetIndex;
-        TitleTextContainer.SnapTo(targetIndex, isRight);
-        LockContainer.SnapTo(targetIndex, isRight);
+        // Titles, dots, lock buttons, the scroll point and the overlay follow, as after a swipe.
+        SnapTitleAndIndicator(targetIndex, isRight);
+        SetSnapValue(targetIndex, targetIndex, 1f, isRight);
     }
 
     IEnumerator ModelTwistUpDown(Transform up, Transform down, bool isRight)

@@ -1,4 +1,4 @@
-// The host's builder of the 'Opening' scene.
+// The host's builder of the 'Opening' scene: the opening animation's object with its OpeningController.
 using UnityEngine;
 
 namespace Host
@@ -8,6 +8,9 @@ namespace Host
         public static void Build()
         {
             Persistent.Ensure();
+            GameObject opening = new GameObject("Opening");
+            opening.AddComponent<Animator>();
+            opening.AddComponent<OpeningController>();
         }
     }
 }

@@ -77,7 +77,8 @@ namespace MiveVex.UI
             wasTouching = isTouching;
 
             // The carousel gets the drag since touch-down as a share of the screen width (finger to
-            // the left is negative: next chapter); off the main view a touch counts as released.
+            // the left is negative: next chapter); off the main view, or under a popup or a hint panel, a touch
+            // counts as released.
             // Called every frame, because the auto swipe runs in the controller's state update.
             bool isTouchDown = isTouching && IsCarouselFree();
             controller.InputUpdate(isTouchDown, isTouchDown ? (x - touchStartX) / Screen.width : 0f);
@@ -93,7 +94,8 @@ namespace MiveVex.UI
         {
             return IsMainView()
                 && backBtnJobStack.Count == 0
-                && !(UIPopup.IsExist() && UIPopup.Instance.IsShowing);
+                && !(UIPopup.IsExist() && UIPopup.Instance.IsShowing)
+                && FindObjectOfType<TutorialPanelConnector>() == null;
         }
 
         /// <summary>
