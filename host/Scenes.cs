@@ -59,7 +59,7 @@ namespace Host
     {
         private static readonly Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
         // each scene's file builds the prefabs that its scripts and data name, or returns null
-        private static readonly Func<string, GameObject>[] providers = { MenuScene.Prefab, LevelScene.Prefab };
+        private static readonly Func<string, GameObject>[] providers = { MenuShops.Prefab, MenuScene.Prefab, LevelScene.Prefab };
 
         public static void Clear()
         {

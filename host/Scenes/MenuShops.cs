@@ -8,5 +8,11 @@ namespace Host
         public static void Build()
         {
         }
+
+        /// <summary>The board and character prefabs that the data files name, or null.</summary>
+        public static GameObject Prefab(string path)
+        {
+            return null;
+        }
     }
 }
