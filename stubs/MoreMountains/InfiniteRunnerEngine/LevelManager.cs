@@ -163,9 +163,16 @@ namespace MoreMountains.InfiniteRunnerEngine
             StartCoroutine(ShowGameOverScreen(GameFinishDelay));
         }
 
+        /// <summary>
+        /// A run that ends outside the tutorial saves its data (the missions' rewards too) before the result screen.
+        /// </summary>
         protected virtual IEnumerator ShowGameOverScreen(float delay)
         {
             yield return new WaitForSeconds(delay);
+            if (!IsTutorial)
+            {
+                DataManager.SaveIngameData();
+            }
             if (GUIManager.IsExist())
             {
                 GUIManager.Instance.SetGameOverScreen(true);
