@@ -511,12 +511,8 @@ namespace MiveVex
                 FARewardedVideoAd.RewardedVideoAdComplete = () =>
                 {
                     Debug.Log("[FB_Audience] RewardedVideo ad Complete");
+                    // The caller's handler counts the view and offers the pack (OnFinishAds).
                     resultHandler.Invoke(ShowResult.Finished);
-                    //끝나면 상품을 실행.
-                    int adCount = PlayerPrefs.GetInt(adkey, 0);
-                    if (adCount != 0 && adCount % GlobalProperties.ShowPackageBuyPerViewAdsCount == 0)
-                        ShowPackageOfferPopup(adkey);
-
 
                     if (FARewardedVideoAd != null)
                         FARewardedVideoAd.Dispose();

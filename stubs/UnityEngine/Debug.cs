@@ -5,14 +5,22 @@ namespace UnityEngine
 {
     public static class Debug
     {
+        private static string lastLog;
+
         public static bool isDebugBuild
         {
             get { return true; }
         }
 
+        // a message repeated frame after frame prints once, as the console's Collapse shows it
         public static void Log(object message)
         {
-            Console.WriteLine(message);
+            string text = message?.ToString();
+            if (text != lastLog)
+            {
+                lastLog = text;
+                Console.WriteLine(text);
+            }
         }
 
         public static void LogFormat(string format, params object[] args)

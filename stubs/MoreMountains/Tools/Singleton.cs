@@ -24,12 +24,9 @@ namespace MoreMountains.Tools
             }
         }
 
+        /// <summary>True once an instance has registered in its Awake (so a singleton asking in its own Awake sees none).</summary>
         public static bool IsExist()
         {
-            if (_instance == null)
-            {
-                _instance = FindObjectOfType<T>();
-            }
             return _instance != null;
         }
 
