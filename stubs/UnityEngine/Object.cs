@@ -13,7 +13,24 @@ namespace UnityEngine
         private readonly int instanceId = ++nextInstanceId;
         internal bool destroyed;
 
-        public string name { get; set; }
+        private string nameValue;
+
+        // a component's name is its object's, as in Unity
+        public string name
+        {
+            get { return this is Component c && c.go != null ? c.go.name : nameValue; }
+            set
+            {
+                if (this is Component c && c.go != null)
+                {
+                    c.go.name = value;
+                }
+                else
+                {
+                    nameValue = value;
+                }
+            }
+        }
 
         public int GetInstanceID()
         {
