@@ -8,6 +8,7 @@ using AchievementTypes = MiveVex.Achievement.AchievementTypes;
 /// <summary>
 /// Takes the pickups the rider touches: coins are paid through the data manager (shown as "+N"
 /// over the rider and added to the fever gauge), a heart heals, an artifact gives a gallery piece,
+/// an ad box gives a box (with the HUD's popup for each find),
 /// and fly, centre fly and rocket items start their ride.
 /// </summary>
 public class CollectorComponent : MonoBehaviour
@@ -60,6 +61,11 @@ public class CollectorComponent : MonoBehaviour
                     Singleton<InGameUICanvasComp>.Instance.ObtainArtifact();
                 }
                 break;
+            case ItemType.AdBox:
+                AdBox.AdBoxType box = FoundAdBoxType();
+                dataManager.ObtainAdBox(box);
+                Singleton<InGameUICanvasComp>.Instance.ObtainAdBox(box);
+                break;
             case ItemType.Fly:
                 player.StartFly();
                 break;
@@ -81,5 +87,20 @@ public class CollectorComponent : MonoBehaviour
                 EventManager.TriggerEvent(new AchievementEvent(AchievementGameEventType.JumpGetCoin, 1, AchievementTypes.AddProgress));
             }
         }
+    }
+
+    /// <summary>
+    /// A box found is a 5-minute, 30-minute, 2-hour or 6-hour box by GlobalProperties' odds.
+    /// </summary>
+    static AdBox.AdBoxType FoundAdBoxType()
+    {
+        int[] odds = { GlobalProperties.percentOf5minAdbox, GlobalProperties.percentOf30minAdbox, GlobalProperties.percentOf120minAdbox, GlobalProperties.percentOf360minAdbox };
+        int roll = Random.Range(0, odds[0] + odds[1] + odds[2] + odds[3]);
+        int type = 0;
+        while (roll >= odds[type])
+        {
+            roll -= odds[type++];
+        }
+        return (AdBox.AdBoxType)type;
     }
 }

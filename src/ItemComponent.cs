@@ -3,7 +3,7 @@
 /// </summary>
 public enum ItemType
 {
-    Fly, Rocket, CenterFly, BronzeCoin, SilverCoin, GoldCoin, Heart, Artifact
+    Fly, Rocket, CenterFly, BronzeCoin, SilverCoin, GoldCoin, Heart, Artifact, AdBox
 }
 
 /// <summary>

@@ -217,7 +217,7 @@ namespace Host
         // What each section holds, at x across the slope and z along the section; the ground's top is at y 0.
         static readonly Dictionary<string, Action<Transform>> sections = new Dictionary<string, Action<Transform>>
         {
-            { "Coins", s => { Item(s, ItemType.BronzeCoin, 0f, 10f); Item(s, ItemType.SilverCoin, 0f, 16f); Item(s, ItemType.GoldCoin, 0f, 22f); Item(s, ItemType.Heart, 0f, 34f); } },
+            { "Coins", s => { Item(s, ItemType.BronzeCoin, 0f, 10f); Item(s, ItemType.SilverCoin, 0f, 16f); Item(s, ItemType.GoldCoin, 0f, 22f); Item(s, ItemType.Artifact, 0f, 26f); Item(s, ItemType.AdBox, 0f, 30f); Item(s, ItemType.Heart, 0f, 34f); } },
             { "Jump", s => Pad(s, AreaEffector.AreaType.JUMP, 10f, new Vector3(0f, 1f, 1f), 12f) },
             { "Obstacle", s => { Block(s, "NeonObstacles", -1.6f, 15f); Item(s, ItemType.Heart, 0f, 32f); } },
             { "Dead Obstacle", s => { Block(s, "DeadObstacle", 1.6f, 20f); Item(s, ItemType.Heart, 0f, 32f); } },

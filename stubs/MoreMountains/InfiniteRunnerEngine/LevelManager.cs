@@ -1,6 +1,6 @@
 // Stand-in for the More Mountains Infinite Runner Engine asset's LevelManager (outside code) with the studio's
-// additions: the run's characters, death, revival and the tutorial reset, the finish, level changes, and the run data
-// kept into the next level.
+// additions: the run's characters, death, revival by gems and the tutorial reset, the finish, the run's finds, level
+// changes, and the run data kept into the next level.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -146,8 +146,29 @@ namespace MoreMountains.InfiniteRunnerEngine
                 }
                 return;
             }
+            if (ReviveByJewel(player))
+            {
+                return;
+            }
             GameManager.Instance.SetStatus(GameManager.GameStatus.GameOver);
             StartCoroutine(ShowGameOverScreen(DelayBeforeGameOver));
+        }
+
+        /// <summary>
+        /// While the player has the gems that the next revive costs (2, then 4, ... in a run), a death is paid for
+        /// and the ride goes on from the lane's middle above where it ended, with full health.
+        /// </summary>
+        protected virtual bool ReviveByJewel(PlayableCharacter player)
+        {
+            GameDataManager data = GameDataManager.IsExist() ? GameDataManager.Instance : null;
+            if (data == null || data.totalJewel < data.CurrentReviveJewel)
+            {
+                return false;
+            }
+            data.ReviveByJewel(data.CurrentReviveJewel);
+            data.Revive();
+            ReviveCharacter(new Vector3(0f, 3f, player.transform.position.z));
+            return true;
         }
 
         /// <summary>
@@ -169,13 +190,29 @@ namespace MoreMountains.InfiniteRunnerEngine
         protected virtual IEnumerator ShowGameOverScreen(float delay)
         {
             yield return new WaitForSeconds(delay);
+            BoardData board = null;
             if (!IsTutorial)
             {
                 DataManager.SaveIngameData();
+                // The pieces found in the run are revealed on their pictures one after another, each until its back.
+                foreach (GalleryPieceParentPare find in InGameGalleryUI.IsExist() ? DataManager.collectedImagePieces.ToArray() : new GalleryPieceParentPare[0])
+                {
+                    bool back = false;
+                    InGameGalleryUI.Instance.Open(find.imageParent, find.selectedPiece, () => back = true);
+                    yield return new WaitUntil(() => back);
+                }
+                board = BoardData.GetChapterCompleteRewardBoard(DataManager.userData.GetSelectedChapter().chapterID);
             }
             if (GUIManager.IsExist())
             {
+                bool owned = board == null || board.isBuy;
                 GUIManager.Instance.SetGameOverScreen(true);
+                // The result screen keeps the best distance: a first clear gives the chapter's board, shown over it.
+                InGameUIRewardCanvas reward = GUIManager.Instance.GetComponentInChildren<InGameUIRewardCanvas>(true);
+                if (!owned && board.isBuy && reward != null)
+                {
+                    reward.Open(board, () => { });
+                }
             }
         }
 
@@ -205,6 +242,11 @@ namespace MoreMountains.InfiniteRunnerEngine
                 body.Velocity = Vector3.zero;
             }
             CurrentPlayingCharacter.Revive();
+            if (CameraBehavior.IsExist())
+            {
+                // an out-of-bounds death left the camera still
+                CameraBehavior.Instance.ChangeState(CameraBehavior.CameraState.FOLLOW);
+            }
             GameManager.Instance.SetStatus(GameManager.GameStatus.GameInProgress);
         }
 
