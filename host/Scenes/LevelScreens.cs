@@ -108,8 +108,8 @@ namespace Host
             return screen;
         }
 
-        /// <summary>The weekly ranking of the infinite chapter, opened from the result screen.</summary>
-        private static InfiniteRankOverlay Rank(Transform parent)
+        /// <summary>The weekly ranking of the infinite chapter, opened from the result screen and the menu.</summary>
+        public static InfiniteRankOverlay Rank(Transform parent)
         {
             InfiniteRankOverlay rank = Make("RankOverlay", parent).AddComponent<InfiniteRankOverlay>();
             rank.MyScoreText = Label("MyScore", rank.transform);

@@ -101,7 +101,13 @@ namespace Host
             c.CharacterShopBtn = Btn("CharacterBtn", MainView, () => Transition.Switch(MainUITransition.CHARACTER));
             c.SettingBtn = Btn("SettingBtn", MainView, Transition.TriggerSettings);
             Btn("ShopBtn", MainView, Transition.TriggerShop);
-            Btn("RankBtn", MainView, () => Transition.Switch(MainUITransition.INFINITE_RANK));
+            Btn("RankBtn", MainView, () =>
+            {
+                Transition.Switch(MainUITransition.INFINITE_RANK);
+                InfiniteRankOverlay rank = RankOverlay.GetComponentInChildren<InfiniteRankOverlay>(true);
+                rank.gameObject.SetActive(true);
+                rank.SetRankData();
+            });
             overlays.badge = Btn("InfiniteBadge", MainView, Transition.ClickInfiniteBadge).gameObject;
 
             c.NavBtn = Btn("NavBtn", MainView, null);
@@ -142,6 +148,7 @@ namespace Host
             SettingOverlay = Overlay("SettingOverlay", Transition.TriggerSettings);
             ShopOverlay = Overlay("ShopOverlay", Transition.TriggerShop);
             RankOverlay = Overlay("RankOverlay", Transition.BackToMain);
+            LevelScreens.Rank(RankOverlay);
             overlays.roots = new[] { MainView, null, GalleryOverlay, BoardOverlay, CharacterOverlay, null, BoxOverlay, SettingOverlay, ShopOverlay, RankOverlay };
             c.GalleryUI = GalleryOverlay.gameObject;
             c.GalleryImageParent = Make("GalleryImages", GalleryOverlay);
