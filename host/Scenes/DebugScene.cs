@@ -26,8 +26,7 @@ namespace Host
         // A child whose text stands in for its art, so the screen shows whether it is visible.
         private static GameObject Label(string name, string text, Transform parent)
         {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent, false);
+            GameObject go = SceneParts.Child(name, parent).gameObject;
             go.AddComponent<Text>().text = text;
             return go;
         }

@@ -9,6 +9,7 @@ using MoreMountains.Tools;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using static Host.SceneParts;
 
 namespace Host
 {
@@ -142,20 +143,6 @@ namespace Host
             return popup.GetComponent<CanvasGroup>();
         }
 
-        static TextMeshProUGUI Text(string name, Transform parent, string text = "")
-        {
-            TextMeshProUGUI label = Child(name, parent, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
-            label.text = text;
-            return label;
-        }
-
-        static Transform Child(string name, Transform parent, params Type[] components)
-        {
-            Transform child = new GameObject(name, components).transform;
-            child.SetParent(parent, false);
-            return child;
-        }
-
         /// <summary>The course: sections by difficulty met in order, a coin section for each change, the finish.</summary>
         public static SRunnerSpawner BuildSpawner(Vector3 position)
         {
@@ -241,21 +228,6 @@ namespace Host
                 }
             },
         };
-
-        // A trigger box in a section.
-        static GameObject Piece(Transform section, string name, Vector3 position, Vector3 size, string layer, params Type[] components)
-        {
-            Transform piece = Child(name, section, components);
-            piece.localPosition = position;
-            BoxCollider box = piece.gameObject.AddComponent<BoxCollider>();
-            box.size = size;
-            box.isTrigger = true;
-            if (layer != null)
-            {
-                piece.gameObject.layer = LayerMask.NameToLayer(layer);
-            }
-            return piece.gameObject;
-        }
 
         static void Block(Transform section, string tag, float x, float z)
         {

@@ -5,8 +5,8 @@ using MiveVex.UI;
 using MoreMountains.InfiniteRunnerEngine;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
+using static Host.SceneParts;
 using Object = UnityEngine.Object;
 
 namespace Host
@@ -199,30 +199,6 @@ namespace Host
             Image image = Make(name, parent).AddComponent<Image>();
             Label(name + "Text", image.transform, caption);
             return image;
-        }
-
-        private static GameObject Make(string name, Transform parent)
-        {
-            GameObject go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            return go;
-        }
-
-        private static Button Btn(string name, Transform parent, UnityAction click = null)
-        {
-            Button button = Make(name, parent).AddComponent<Button>();
-            if (click != null)
-            {
-                button.onClick.AddListener(click);
-            }
-            return button;
-        }
-
-        private static TextMeshProUGUI Label(string name, Transform parent, string text = "")
-        {
-            TextMeshProUGUI label = Make(name, parent).AddComponent<TextMeshProUGUI>();
-            label.text = text;
-            return label;
         }
     }
 

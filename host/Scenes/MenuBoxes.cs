@@ -1,10 +1,9 @@
 // The host's builder of the ad box display and overlay and the ad balloon of main_runtime (the free-play button is on
 // MenuScene's lock-container prefab).
 using SimpleUI.ThreeD;
-using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
+using static Host.SceneParts;
 
 namespace Host
 {
@@ -112,30 +111,6 @@ namespace Host
             balloon.AddComponent<BoxCollider>();
             Label(name + "Text", balloon.transform, text);
             return balloon.AddComponent<AdBalloonBtn>();
-        }
-
-        private static GameObject Make(string name, Transform parent)
-        {
-            GameObject go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            return go;
-        }
-
-        private static Button Btn(string name, Transform parent, UnityAction click)
-        {
-            Button button = Make(name, parent).AddComponent<Button>();
-            if (click != null)
-            {
-                button.onClick.AddListener(click);
-            }
-            return button;
-        }
-
-        private static TextMeshProUGUI Label(string name, Transform parent, string text = "")
-        {
-            TextMeshProUGUI label = Make(name, parent).AddComponent<TextMeshProUGUI>();
-            label.text = text;
-            return label;
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using static Host.SceneParts;
 
 namespace Host
 {
@@ -62,25 +63,6 @@ namespace Host
             go.AddComponent<OpenEffectClip>();
             go.SetActive(false);
             return go.AddComponent<OpenEffect>();
-        }
-
-        private static GameObject Make(string name, Transform parent)
-        {
-            GameObject go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            return go;
-        }
-
-        private static Button Btn(string name, Transform parent)
-        {
-            return Make(name, parent).AddComponent<Button>();
-        }
-
-        private static TextMeshProUGUI Label(string name, Transform parent, string text)
-        {
-            TextMeshProUGUI label = Make(name, parent).AddComponent<TextMeshProUGUI>();
-            label.text = text;
-            return label;
         }
     }
 

@@ -10,6 +10,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using static Host.SceneParts;
 
 namespace Host
 {
@@ -260,44 +261,6 @@ namespace Host
         private static void Clip(Transform content, Func<Transform, bool> inView)
         {
             content.gameObject.AddComponent<MenuClip>().inView = inView;
-        }
-
-        private static GameObject Make(string name, Transform parent)
-        {
-            GameObject go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            return go;
-        }
-
-        private static GameObject NewPrefab(string name)
-        {
-            return Engine.NewPrefab(name, typeof(RectTransform));
-        }
-
-        private static RectTransform Rect(string name, Transform parent)
-        {
-            return (RectTransform)Make(name, parent).transform;
-        }
-
-        private static Button Btn(string name, Transform parent, UnityAction click)
-        {
-            Button button = Make(name, parent).AddComponent<Button>();
-            if (click != null)
-            {
-                button.onClick.AddListener(click);
-            }
-            return button;
-        }
-
-        private static TextMeshProUGUI Label(string name, Transform parent, string text = "", string key = null)
-        {
-            TextMeshProUGUI label = Make(name, parent).AddComponent<TextMeshProUGUI>();
-            label.text = text;
-            if (key != null)
-            {
-                label.gameObject.AddComponent<LocalizedText>().elements = new[] { new LocalizedText.TextElement { key = key, textMeshProText = label } };
-            }
-            return label;
         }
     }
 

@@ -8,6 +8,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using static Host.SceneParts;
 
 namespace Host
 {
@@ -134,7 +135,7 @@ namespace Host
 
         private static GameObject Item(string name, float width)
         {
-            GameObject item = Engine.NewPrefab(name, typeof(RectTransform));
+            GameObject item = NewPrefab(name);
             ((RectTransform)item.transform).sizeDelta = new Vector2(width, 400f);
             Effector(item).Rotator = Make("Rotator", item.transform).transform;
             item.AddComponent<CanvasMeshElement>();
@@ -165,30 +166,6 @@ namespace Host
             MeshRenderer renderer = Make(name, parent).AddComponent<MeshRenderer>();
             renderer.sharedMaterial = new Material((Shader)null);
             return renderer;
-        }
-
-        private static GameObject Make(string name, Transform parent)
-        {
-            GameObject go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            return go;
-        }
-
-        private static Button Btn(string name, Transform parent, UnityAction click)
-        {
-            Button button = Make(name, parent).AddComponent<Button>();
-            if (click != null)
-            {
-                button.onClick.AddListener(click);
-            }
-            return button;
-        }
-
-        private static TextMeshProUGUI Label(string name, Transform parent, string text = "")
-        {
-            TextMeshProUGUI label = Make(name, parent).AddComponent<TextMeshProUGUI>();
-            label.text = text;
-            return label;
         }
     }
 

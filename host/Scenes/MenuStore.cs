@@ -3,6 +3,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using static Host.SceneParts;
 
 namespace Host
 {
@@ -31,9 +32,9 @@ namespace Host
 
             PackagePanel panel = Make("PackagePanel", MenuScene.MainView).AddComponent<PackagePanel>();
             panel.myPanel = panel.gameObject.AddComponent<CanvasGroup>();
-            panel.revivalBtn = Btn("RevivalPackBtn", panel.transform, null);
-            panel.missionBtn = Btn("MissionPackBtn", panel.transform, null);
-            panel.doubleCoinBtn = Btn("DoubleCoinPackBtn", panel.transform, null);
+            panel.revivalBtn = Btn("RevivalPackBtn", panel.transform, null, image: true);
+            panel.missionBtn = Btn("MissionPackBtn", panel.transform, null, image: true);
+            panel.doubleCoinBtn = Btn("DoubleCoinPackBtn", panel.transform, null, image: true);
 
             // The gallery's builder may have made the container for its own popup already.
             ImagePopupContainer container = MenuScene.Canvas.GetComponentInChildren<ImagePopupContainer>(true);
@@ -49,7 +50,7 @@ namespace Host
         /// <summary>A shop entry: the button named after its product, with its price label.</summary>
         private static ShopItem Item(Transform parent, string id, UnityAction click)
         {
-            Button button = Btn(id, parent, click);
+            Button button = Btn(id, parent, click, image: true);
             ShopItem item = button.gameObject.AddComponent<ShopItem>();
             item.ProductIdentifier = id;
             item.BuyButton = button;
@@ -60,31 +61,12 @@ namespace Host
         private static ImagePopup Offer(string name, Transform parent)
         {
             ImagePopup popup = Make(name, parent).AddComponent<ImagePopup>();
-            popup.CloseButton = Btn(name + "Close", popup.transform, null);
-            popup.ActionButton = Btn(name + "Buy", popup.transform, null);
+            popup.CloseButton = Btn(name + "Close", popup.transform, null, image: true);
+            popup.ActionButton = Btn(name + "Buy", popup.transform, null, image: true);
             popup.detailText = Make(name + "Detail", popup.transform).AddComponent<Text>();
             popup.priceText = Make(name + "Price", popup.transform).AddComponent<Text>();
             popup.gameObject.SetActive(false);
             return popup;
-        }
-
-        private static Button Btn(string name, Transform parent, UnityAction click)
-        {
-            GameObject go = Make(name, parent);
-            go.AddComponent<Image>();
-            Button button = go.AddComponent<Button>();
-            if (click != null)
-            {
-                button.onClick.AddListener(click);
-            }
-            return button;
-        }
-
-        private static GameObject Make(string name, Transform parent)
-        {
-            GameObject go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            return go;
         }
     }
 

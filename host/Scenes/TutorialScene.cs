@@ -1,12 +1,12 @@
 // The host's builder of the 'Tutorial-Arctic' scene: the level's parts on the tutorial's own course (a section a step,
 // each opening with a "Tutorial Section" trigger), the TutorialManager with its buttons, and the guide and pause panels
 // that the tutorial's animator shows.
-using System;
 using MiveVex;
 using MoreMountains.Tools;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using static Host.SceneParts;
 
 namespace Host
 {
@@ -43,8 +43,8 @@ namespace Host
             tm.PauseButton = Btn("Pause Button", canvas);
             tm.SkipButton = Btn("Skip Button", canvas);
             guide.panel = Child("Guide Panel", canvas).gameObject;
-            guide.title = Label("Guide Title", guide.panel.transform);
-            guide.text = Label("Guide Text", guide.panel.transform);
+            guide.title = Text("Guide Title", guide.panel.transform);
+            guide.text = Text("Guide Text", guide.panel.transform);
             guide.go = tm.TrainingGoButton = Btn("Go Button", guide.panel.transform);
             guide.ok = tm.GuideOKButton = Btn("OK Button", guide.panel.transform);
             guide.finish = tm.TutorialFinishButton = Btn("Finish Button", guide.panel.transform);
@@ -56,7 +56,7 @@ namespace Host
             foreach (Button sound in new[] { tm.PauseMusicButton, tm.PauseSFXButton })
             {
                 Child("Image", sound.transform, typeof(Image));
-                Label(sound.gameObject.name.Replace("Button", "Btn Text"), sound.transform);
+                Text(sound.gameObject.name.Replace("Button", "Btn Text"), sound.transform);
             }
             guide.panel.SetActive(false);
             guide.pause.SetActive(false);
@@ -97,31 +97,10 @@ namespace Host
             return sections[step];
         }
 
-        static GameObject Piece(Transform section, string name, Vector3 position, Vector3 size)
-        {
-            Transform piece = Child(name, section);
-            piece.localPosition = position;
-            BoxCollider box = piece.gameObject.AddComponent<BoxCollider>();
-            box.size = size;
-            box.isTrigger = true;
-            return piece.gameObject;
-        }
-
+        // A button on a plain Transform (SceneParts.Btn makes UI ones, on a RectTransform).
         static Button Btn(string name, Transform parent)
         {
             return Child(name, parent, typeof(Button)).GetComponent<Button>();
-        }
-
-        static TextMeshProUGUI Label(string name, Transform parent)
-        {
-            return Child(name, parent, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
-        }
-
-        static Transform Child(string name, Transform parent, params Type[] components)
-        {
-            Transform child = new GameObject(name, components).transform;
-            child.SetParent(parent, false);
-            return child;
         }
     }
 
