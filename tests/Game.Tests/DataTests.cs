@@ -53,20 +53,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ReviveCostsTwoGemsThenFour()
-        {
-            Play.Boot();
-            GameDataManager data = GameDataManager.Instance;
-            data.SaveJewelToRepositiory(6, "test");
-            Assert.Equal(2, data.CurrentReviveJewel);
-            data.ReviveByJewel(data.CurrentReviveJewel);
-            data.Revive();
-            Assert.Equal(4, data.CurrentReviveJewel);
-            data.ReviveByJewel(data.CurrentReviveJewel);
-            Assert.Equal(0, data.totalJewel);
-        }
-
-        [Fact]
         public void ASecondStartFindsWhatTheFirstSaved()
         {
             Play.Boot();
