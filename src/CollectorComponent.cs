@@ -11,22 +11,14 @@ using AchievementTypes = MiveVex.Achievement.AchievementTypes;
 /// an ad box gives a box (with the HUD's popup for each find),
 /// and fly, centre fly and rocket items start their ride.
 /// </summary>
-public class CollectorComponent : MonoBehaviour
+public class CollectorComponent : DataManagerAccessClassParent
 {
     SnowBoardPlayer player;
-    DataManagerBase dataManager;
 
-    void Awake()
+    protected override void Awake()
     {
+        base.Awake();
         player = GetComponent<SnowBoardPlayer>();
-        if (Singleton<GameDataManager>.IsExist())
-        {
-            dataManager = GameDataManager.Instance;
-        }
-        else
-        {
-            dataManager = SceneTestGameDataManager.Instance;
-        }
     }
 
     void OnTriggerEnter(Collider other)

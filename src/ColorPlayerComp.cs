@@ -6,7 +6,7 @@ using UnityEngine;
 /// The rider's colour and colour combo. A trick's colour change adds to the combo, which raises
 /// the top speed and the coin multiplier; hitting a neon obstacle, dying or a new life clears it.
 /// </summary>
-public class ColorPlayerComp : MonoBehaviour
+public class ColorPlayerComp : DataManagerAccessClassParent
 {
     [Header("Played when the character's ability is used at its max level")]
     public Animator[] MaxLvAnims = new Animator[0];
@@ -15,19 +15,11 @@ public class ColorPlayerComp : MonoBehaviour
     public ColorSet CurrentColorSet { get; private set; }
 
     SnowBoardPlayer player;
-    DataManagerBase dataManager;
 
-    void Awake()
+    protected override void Awake()
     {
+        base.Awake();
         player = GetComponent<SnowBoardPlayer>();
-        if (Singleton<GameDataManager>.IsExist())
-        {
-            dataManager = GameDataManager.Instance;
-        }
-        else
-        {
-            dataManager = SceneTestGameDataManager.Instance;
-        }
     }
 
     public void ChangeColor(ColorSet colorSet, bool addCombo, bool resetCombo)
