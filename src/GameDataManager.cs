@@ -13,10 +13,10 @@ using UnityEngine.Purchasing;
 
 /// <summary>
 /// The game's data and economy, kept across scenes. What the server decided is decided here and
-/// saved in PlayerPrefs under the keys SceneTestGameDataManager uses; the store goes through the
-/// billing stand-in's store and the weekly leaderboard through GameSparks.
+/// saved in PlayerPrefs under the keys SceneTestGameDataManager uses; the store goes through Unity IAP
+/// and the weekly leaderboard through GameSparks.
 /// </summary>
-public class GameDataManager : MoreMountains.Tools.Singleton<GameDataManager>, DataManagerBase, IFixedUpdateByManager
+public class GameDataManager : MoreMountains.Tools.Singleton<GameDataManager>, DataManagerBase, IFixedUpdateByManager, IStoreListener
 {
     private const float _updateAchievementInterval = 5;
     // Coins paid for each cleared mission, times its level.
@@ -70,6 +70,8 @@ public class GameDataManager : MoreMountains.Tools.Singleton<GameDataManager>, D
     private float _lastUpdateTime;
     private List<AdBox> adBoxList;
     private Shop pricedShop;
+    private IStoreController storeController;
+    private IExtensionProvider storeExtensions;
 
     //save
     public int totalJewel { get; protected set; }
@@ -1010,17 +1012,33 @@ public class GameDataManager : MoreMountains.Tools.Singleton<GameDataManager>, D
 
     #region store
     /// <summary>
-    /// Asks the store for the packs and the gem bundles; the list it answers holds their prices.
+    /// Asks the store for the packs and the gem bundles; the products it answers hold their prices.
     /// </summary>
     private void InitializePurchasing()
     {
-        List<string> productIDs = new List<string>(_packProducts);
-        productIDs.AddRange(_gemProducts.Keys);
-        StandInStore.Initialize(productIDs, products =>
+        ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+        foreach (string id in _packProducts)
         {
-            billingProductList = products;
-            IsBillingInitialized = true;
-        });
+            builder.AddProduct(id, ProductType.NonConsumable);
+        }
+        foreach (string id in _gemProducts.Keys)
+        {
+            builder.AddProduct(id, ProductType.Consumable);
+        }
+        UnityPurchasing.Initialize(this, builder);
+    }
+
+    public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
+    {
+        storeController = controller;
+        storeExtensions = extensions;
+        billingProductList = new List<Product>(controller.products.all);
+        IsBillingInitialized = true;
+    }
+
+    public void OnInitializeFailed(InitializationFailureReason error)
+    {
+        Debug.Log("Billing initialize failed: " + error);
     }
 
     public void BuyItem(string productID)
@@ -1030,13 +1048,19 @@ public class GameDataManager : MoreMountains.Tools.Singleton<GameDataManager>, D
             Debug.Log("Billing is not initialized");
             return;
         }
-        StandInStore.Purchase(productID, GrantProduct, OnPurchaseFailed);
+        storeController.InitiatePurchase(productID);
     }
 
     /// <summary>
-    /// A paid product: a pack sets its flag, a gem bundle adds its gems. The shop and the pack
-    /// panel then show the new state.
+    /// A paid or restored product: a pack sets its flag, a gem bundle adds its gems. The shop and the
+    /// pack panel then show the new state.
     /// </summary>
+    public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
+    {
+        GrantProduct(e.purchasedProduct);
+        return PurchaseProcessingResult.Complete;
+    }
+
     private void GrantProduct(Product product)
     {
         switch (product.definition.id)
@@ -1066,7 +1090,7 @@ public class GameDataManager : MoreMountains.Tools.Singleton<GameDataManager>, D
         }
     }
 
-    private void OnPurchaseFailed(Product product, string failureReason)
+    public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
     {
         Debug.Log("Purchase failed: " + failureReason);
         if (UIPopup.IsExist())
@@ -1076,20 +1100,14 @@ public class GameDataManager : MoreMountains.Tools.Singleton<GameDataManager>, D
     }
 
     /// <summary>
-    /// Grants again the packs the store says were bought; gem bundles are not given twice.
+    /// Asks the App Store for the packs bought before; it hands each back through ProcessPurchase (gem
+    /// bundles are consumed and never come back).
     /// </summary>
     public void RestorePurchases()
     {
-        StandInStore.Restore(products =>
+        storeExtensions.GetExtension<IAppleExtensions>().RestoreTransactions(result =>
         {
-            foreach (Product product in products)
-            {
-                if (Array.IndexOf(_packProducts, product.definition.id) != -1)
-                {
-                    GrantProduct(product);
-                }
-            }
-            Debug.Log("Restored purchases: " + products.Count);
+            Debug.Log("Restored purchases: " + result);
         });
     }
 
