@@ -26,7 +26,7 @@ public class GameDataManager : MoreMountains.Tools.Singleton<GameDataManager>, D
     // Box durations in milliseconds, in AdBox.AdBoxType order.
     private static readonly long[] _adBoxDurations = { 300000, 1800000, 7200000, 21600000 };
     private static readonly string[] _adBoxMinutes = { "5", "30", "120", "360" };
-    // Box odds and amounts when GlobalProperties has no server table, a row per box type:
+    // Box odds and amounts, handed to GlobalProperties when it has no server table, a row per box type:
     // jewel %, board % (the rest is coins), coin min, coin max, jewel min, jewel max.
     private static readonly int[,] _adBoxTable =
     {
@@ -134,6 +134,7 @@ public class GameDataManager : MoreMountains.Tools.Singleton<GameDataManager>, D
         GetBoardData();
         GetCharacterData();
         GetAdBoxData();
+        SetLocalAdBoxTuning();
         InitializePurchasing();
     }
 
@@ -890,6 +891,32 @@ public class GameDataManager : MoreMountains.Tools.Singleton<GameDataManager>, D
             ObtainAdBox(AdBox.AdBoxType.Min5);
         }
         _currentAdBox = GetAdBoxByType((AdBox.AdBoxType)PlayerPrefs.GetInt(CURRENT_AD_BOX, -1));
+    }
+
+    /// <summary>
+    /// With no server copy of the tuning, the box table is handed to GlobalProperties under the keys that
+    /// the box overlay's odds panel and OpenAdBox read; the coin percentage is the rest.
+    /// </summary>
+    private static void SetLocalAdBoxTuning()
+    {
+        if (GlobalProperties.data != null)
+        {
+            return;
+        }
+        Dictionary<string, object> tuning = new Dictionary<string, object>();
+        for (int type = 0; type < _adBoxMinutes.Length; type++)
+        {
+            string prefix = "box" + (type + 1);
+            string percentPrefix = "percentOf" + _adBoxMinutes[type] + "minAdboxTo";
+            tuning[percentPrefix + "Jewel"] = _adBoxTable[type, 0];
+            tuning[percentPrefix + "Board"] = _adBoxTable[type, 1];
+            tuning[percentPrefix + "Coin"] = 100 - _adBoxTable[type, 0] - _adBoxTable[type, 1];
+            tuning[prefix + "CoinMin"] = _adBoxTable[type, 2];
+            tuning[prefix + "CoinMax"] = _adBoxTable[type, 3];
+            tuning[prefix + "JewelMin"] = _adBoxTable[type, 4];
+            tuning[prefix + "JewelMax"] = _adBoxTable[type, 5];
+        }
+        GlobalProperties.data = new GSData(tuning);
     }
 
     private void SaveAdBoxData()

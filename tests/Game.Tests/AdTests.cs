@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Host;
 using MiveVex;
 using MoreMountains.InfiniteRunnerEngine;
@@ -51,9 +52,15 @@ namespace Game.Tests
 
             Assert.True(player.Tap("AdBtn"));
             Assert.DoesNotContain("BoxTime", player.Screen());
+            player.Tap("BoxInfoBtn");
+            // the odds panel shows what the 5-minute box pays by
+            Match odds = Regex.Match(player.Screen(), "Box1CoinCount: (\\d+)~(\\d+)\nBox1CoinPercent: 100%");
+            Assert.True(odds.Success);
+            player.Tap("BoxInfoExit");
             player.Tap("OpenBoxBtn");
             player.Wait(3f);
-            Assert.InRange(Data.totalCoin, 50, 100);
+            Assert.InRange(Data.totalCoin, int.Parse(odds.Groups[1].Value), int.Parse(odds.Groups[2].Value));
+            Assert.True(Data.totalCoin > 0);
             Assert.Contains("BoxTitle: <sprite=5>" + Data.totalCoin, player.Screen());
             Assert.True(player.Tap("RewardOK"));
             Assert.Contains("BoxTitle: Empty", player.Screen());
