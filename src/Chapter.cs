@@ -5,7 +5,7 @@ using MoreMountains.Tools;
 
 /// <summary>
 /// One chapter of ChapterData.chapterList, read from Resources/JSON/Gallery. The list is kept
-/// sorted by MySortingOrder, and the chapter ID equals that order.
+/// sorted by MySortingOrder: the infinite chapter first, then the finite ones in their order.
 /// </summary>
 public class Chapter : IComparable<Chapter>
 {
@@ -38,11 +38,12 @@ public class Chapter : IComparable<Chapter>
     }
 
     /// <summary>
-    /// The chapter that must be clear before this one opens. The first chapter returns its own ID.
+    /// The chapter that must be clear before this one opens: the first finite chapter for the
+    /// infinite one, the previous finite chapter for the others. The first finite chapter returns its own ID.
     /// </summary>
     public int GetPrevChapterID()
     {
-        Chapter prev = GetPrevChapter(chapterID);
+        Chapter prev = isInfinityMode ? LoadedChapterData().chapterList.Find(c => !c.isInfinityMode) : GetPrevChapter(chapterID);
         return prev != null ? prev.chapterID : chapterID;
     }
 
@@ -66,7 +67,7 @@ public class Chapter : IComparable<Chapter>
 
     /// <summary>
     /// The nearest finite chapter before this one in the sorted list (the infinite chapter is
-    /// skipped, as it is never clear); null for the first chapter.
+    /// skipped, as it is never clear); null for the first finite chapter and the infinite one.
     /// </summary>
     public static Chapter GetPrevChapter(int chapterID)
     {

@@ -513,7 +513,7 @@ public class GameDataManager : MoreMountains.Tools.Singleton<GameDataManager>, D
 
     /// <summary>
     /// Keeps the selected chapter's best distance. Reaching the goal the first time clears it:
-    /// its reward board is given, and the first chapter's clear asks for a review. The infinite
+    /// its reward board is given, and the first finite chapter's clear asks for a review. The infinite
     /// chapter's best goes to the weekly leaderboard.
     /// </summary>
     public void SetHighDistance(int distance)
@@ -535,7 +535,7 @@ public class GameDataManager : MoreMountains.Tools.Singleton<GameDataManager>, D
                 rewardBoard.isBuy = true;
                 SaveBoardData();
             }
-            if (chapter == chapterData.chapterList[0] && PlayerPrefs.GetInt(FIRST_COMPLETE_CHAPTER1, 0) == 0)
+            if (Chapter.GetPrevChapter(chapter.chapterID) == null && PlayerPrefs.GetInt(FIRST_COMPLETE_CHAPTER1, 0) == 0)
             {
                 SetFirstCompleteChapter1(1);
             }
@@ -550,7 +550,7 @@ public class GameDataManager : MoreMountains.Tools.Singleton<GameDataManager>, D
     }
 
     /// <summary>
-    /// 1 after the first chapter's first clear, 2 once the review popup was shown.
+    /// 1 after the first finite chapter's first clear, 2 once the review popup was shown.
     /// </summary>
     public void SetFirstCompleteChapter1(int value)
     {

@@ -321,6 +321,7 @@ public class StageLockContainer : MonoBehaviour
         Vector2 pos = container.anchoredPosition;
         container.anchoredPosition = new Vector2(pos.x - unitX * (index - currIdx), pos.y);
         currIdx = index;
+        currTargetIdx = -1;
     }
 
     public void SnapTo(int targetIdx, bool isRight)

@@ -77,6 +77,7 @@ namespace MiveVex
             // 1620 left.
             container.anchoredPosition = new Vector2(currPos.x - (unitX * (index - currIdx)), currPos.y);
             currIdx = index;
+            currTargetIdx = -1;
 
         }
 
@@ -129,8 +130,7 @@ namespace MiveVex
                 target.anchoredPosition = new Vector2(originX + unitX, originY);
             }
 
-            // currTargetIdx is not reset, so a later SnapTo to the same target is still ignored
-            // until a different target is requested.
+            // currTargetIdx stays at the target, which is now current; SetIndex clears it.
             currIdx = targetIdx;
 
             isMoving = false;

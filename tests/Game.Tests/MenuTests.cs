@@ -56,32 +56,43 @@ namespace Game.Tests
             Assert.Equal(0, TutorialManager.tutorialIndex);
         }
 
-        [Fact]
-        public void SwipesArrowsAndTheNavigationMoveTitleDotsAndBackground()
+        // The title, the dots and the background show the chapter at index.
+        private static string Shows(Player player, int index)
         {
-            Player player = Boot();
-            player.Swipe("left");
-            Assert.Equal(1, Menu.DotIndicator.currIdx);
-            Assert.Contains("[InfiniteBadge]", player.Screen());
+            Assert.Equal(index, Menu.currentStageIdx);
+            Assert.Equal(index, Menu.DotIndicator.currIdx);
+            Assert.Equal(Menu.stageAsset.stages[index].backGradient.colorKeys[0].color.r, Menu.BackImage.material.GetColor(GlobalShaderProps.TopColor).r, 2);
+            string screen = player.Screen();
+            Assert.Contains("CityName: " + Data.chapterData.chapterList[index].chapterName, screen);
+            return screen;
+        }
 
+        [Fact]
+        public void SwipesArrowsTheBadgeAndTheNavigationMoveTitleLocksDotsAndBackground()
+        {
+            // the infinite chapter comes first; its badge shows on the first finite chapter
+            Player player = Boot(() => ClearChapter(0));
+            Assert.Contains("[InfiniteBadge]", Shows(player, 1));
+            Assert.True(player.Tap("InfiniteBadge"));
+            player.Wait(1.5f);
+            Assert.Contains("[PlayBtn]", Shows(player, 0));
+            Assert.Equal("INFINITE", Data.chapterData.chapterList[0].chapterName);
+
+            player.Swipe("left");
             player.Tap("ArrowRight");
             player.Wait(1.5f);
-            Assert.Equal(2, Menu.DotIndicator.currIdx);
-            Assert.Contains("CityName: KYOTO", player.Screen());
-            Assert.Equal(Menu.stageAsset.stages[2].backGradient.colorKeys[0].color, Menu.BackImage.material.GetColor(GlobalShaderProps.TopColor));
+            Assert.Contains("[UnlockBtn]", Shows(player, 2));
 
-            // a swipe goes on from there
-            player.Swipe("left");
-            Assert.Equal(3, Menu.currentStageIdx);
-            Assert.Contains("CityName: CAIRO", player.Screen());
-
+            // after a jump, a swipe reaches the chapter of the last snap again, and goes on from there
             player.Tap("NavBtn");
             player.Wait(1f);
             Assert.True(player.Tap("NavSALZBURG"));
             player.Wait(1f);
-            Assert.Contains("CityName: SALZBURG", player.Screen());
-            player.Swipe("right");
-            Assert.Equal(0, Menu.currentStageIdx);
+            Shows(player, 1);
+            player.Swipe("left");
+            Assert.Contains("[UnlockBtn]", Shows(player, 2));
+            player.Swipe("left");
+            Assert.Contains("LockedText: LOCKED", Shows(player, 3));
             Assert.Empty(Engine.Errors);
         }
 
@@ -89,12 +100,14 @@ namespace Game.Tests
         public void AChapterOpensWhenPurchasedOrWhenThePreviousOneIsCleared()
         {
             Player player = Boot();
-            Assert.False(Menu.StageObjects[0].LockObject.activeSelf);
+            // a new player: the first finite chapter opens; KYOTO and INFINITE wait for it to be cleared
+            Assert.False(Menu.StageObjects[1].LockObject.activeSelf);
             Assert.True(Menu.StageObjects[2].LockObject.activeSelf);
             Assert.Contains("LockedText: LOCKED", At(player, 2).Screen());
-            Assert.DoesNotContain("[PlayBtn]", At(player, 1).Screen());
+            Assert.DoesNotContain("[PlayBtn]", At(player, 0).Screen());
 
             player = Boot(() => ClearChapter(0));
+            Assert.Contains("[PlayBtn]", At(player, 0).Screen());
             Assert.False(Menu.StageObjects[2].LockObject.activeSelf);
             Assert.Contains("[UnlockBtn]", At(player, 2).Screen());
             Assert.True(Menu.StageObjects[3].LockObject.activeSelf);
@@ -148,8 +161,9 @@ namespace Game.Tests
         {
             Player player = Play.Boot();
             Assert.Contains("NewBoardHintText", player.Screen());
+            // a new player starts on the first finite chapter, after the infinite one
             player.Swipe("left");
-            Assert.Equal(0, Menu.currentStageIdx);
+            Assert.Equal(1, Menu.currentStageIdx);
             player.Tap("NewBoardHint");
             Assert.Equal(MainUITransition.BOARD, MainUITransition.CURRENT_OVERLAY);
             player.Command("key escape");

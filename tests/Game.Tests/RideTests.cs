@@ -202,6 +202,9 @@ namespace Game.Tests
             Vector3 end = GameObject.Find("Finish Path").transform.GetChild(3).position;
             Assert.True((rider.transform.position - end).magnitude < 0.1f);
             Assert.Contains("Score: 100%", player.Screen());
+            // after the found pieces, the result: the first finite chapter's first clear asks for a review in the menu
+            Until(() => !player.Tap("GalleryBackBtn") && player.Screen().Contains("NEW BEST"));
+            Assert.True(Data.HaveToOpenReviewPopup());
             Assert.Empty(Engine.Errors);
         }
     }
