@@ -48,6 +48,11 @@ public class AreaEffector : ResetableGameObject, IEventPlay {
 			if (ri == null) {
 				ri = player.GetComponentInParent<RigidbodyInterface> ();
 			}
+			// Not the rider (a penguin): the pad stays armed for the rider.
+			if (sbp == null) {
+				isOn = false;
+				return;
+			}
 			if (areaType == AreaType.ACCEL) {
 				EventManager.TriggerEvent (new AchievementEvent (AchievementGameEventType.UseAccelPanel, 1, AchievementTypes.AddProgress));
 				Singleton<SoundManager>.Instance.PlaySoundOneTime(Singleton<SoundManager>.Instance.AccelPedal, player.transform.position);

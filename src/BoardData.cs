@@ -18,7 +18,7 @@ public class BoardData
     public string name;
 
     public BoardAbilityType abilityType;
-    // DamageReduction is added to a negative hit, so it reduces damage when negative.
+    // DamageReduction is subtracted from a negative hit, so it reduces damage when negative.
     public float ability;
 
     // Language keys of the titles, in BoardAbilityType order.

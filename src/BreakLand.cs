@@ -155,14 +155,16 @@ public class BreakLand : NetworkBehaviour {
     {
         if (initialState)
         {
-            // Initial state only sets the field; the hook and Switch do not run.
+            // A joining client takes the field and shows the land to match it.
             isOn = reader.ReadBoolean();
+            Switch(isOn);
             return;
         }
         int num = (int)reader.ReadPackedUInt32();
         if ((num & 1) != 0)
         {
-            OnChange(reader.ReadBoolean());
+            isOn = reader.ReadBoolean();
+            OnChange(isOn);
         }
     }
 }

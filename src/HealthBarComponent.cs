@@ -47,13 +47,12 @@ public class HealthBarComponent : MonoBehaviour {
 
 		currentHealth = maxHealth;
 
-		// If HPComp is assigned in the inspector, HP is never looked up here, so Update with
-		// hasOwnHealthBar would find HP unset.
+		// HPComp may be assigned in the inspector; HP is always its "HP" child.
 		if (HPComp == null)
 		{
 			HPComp = transform.Find("HP Comp").GetComponent<SpriteRenderer>();
-			HP = HPComp.transform.Find("HP").GetComponent<SpriteRenderer>();
 		}
+		HP = HPComp.transform.Find("HP").GetComponent<SpriteRenderer>();
 		Singleton<HealthBarUI>.Instance.UpdateHealth(maxHealth, currentHealth, true, true);
 
 		nextDecreaseTime = Time.timeSinceLevelLoad + decreaseInterval;
@@ -96,8 +95,8 @@ public class HealthBarComponent : MonoBehaviour {
 		}
 		if (player.boardData.GetAbilityType () == BoardData.BoardAbilityType.DamageReduction)
 		{
-			// The board reduction is subtracted from an already negative value, which makes the
-			// hit larger in size.
+			// The board table holds the reduction as a negative value, so subtracting it makes the
+			// hit smaller.
 			healthValue -= player.boardData.GetAbility ();	// 체력감소감소 보드는 명시적으로 감소시킴
 		}
 		
@@ -196,8 +195,7 @@ public class HealthBarComponent : MonoBehaviour {
 		// Drain pauses while dead, during fever, and in the minigame, fly, rocket and fly-centre
 		// states.
 		if (isAutoDecrease && !player.isDead &&!FeverComponent.IsFeverOn() && !(player.CurrentState() is MinigameState) && !(player.CurrentState() is FlyState) &&!(player.CurrentState() is RocketState) && !(player.CurrentState() is FlyCenterState) && Time.timeSinceLevelLoad > nextDecreaseTime ) {
-			// The drain skips the clamp in AddHealth, so health can go below zero here.
-			currentHealth -= decreaseAmount;
+			currentHealth = Mathf.Max (0, currentHealth - decreaseAmount);
 			nextDecreaseTime = Time.timeSinceLevelLoad + decreaseInterval;
 			Singleton<HealthBarUI>.Instance.UpdateHealth(maxHealth, currentHealth, false, false, true);
 		}

@@ -31,6 +31,10 @@ public class InGameUIRewardCanvas : MonoBehaviour
     {
         isBoardRotating = false;
         RewardScreen.SetActive(false);
+        foreach (Transform board in BoardSpawnTransform)
+        {
+            Destroy(board.gameObject);
+        }
         gameObject.SetActive(false);
         // Runs after the popup is hidden, so the callback sees the canvas already inactive.
         this.finishAction();
@@ -61,14 +65,15 @@ public class InGameUIRewardCanvas : MonoBehaviour
         Debug.Log("board name : " + boardName + " / prefabpath : " + boardPrefabPath);
         BoardNameTextMesh.text = boardName;
         
-        // Each open instantiates a new board under the spawn transform; Close does not remove it.
+        // Each open instantiates a new board under the spawn transform; Close destroys it.
         GameObject boardObject = Instantiate(Resources.Load(boardPrefabPath) as GameObject, BoardSpawnTransform);
         Board board = boardObject.GetComponent<Board>();
         if (board)
         {
             board.ParticleOff();
         }
-        // A listener is added on every open, so after N opens a single click calls Close N times.
+        // The listener of an earlier open is replaced, so a click calls Close once.
+        OKButton.onClick.RemoveAllListeners();
         OKButton.onClick.AddListener(() => { Close(); });
 
         isBoardRotating = true;

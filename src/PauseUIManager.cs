@@ -101,7 +101,7 @@ public class PauseUIManager : DataManagerAccessClassParent
         });
     }
 
-    private void Destroy()
+    private void OnDestroy()
     {
         RestartBtn.onClick.RemoveAllListeners();
         HomeBtn.onClick.RemoveAllListeners();

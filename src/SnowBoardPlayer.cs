@@ -402,6 +402,7 @@ public class SnowBoardPlayer : PlayableCharacter
         else
         {
             playerHeadText.text = string.Format("+ {0} <sprite={1}>", coin, isCoin == true ? 5 : 6);
+            prevEarnCoinAmount = coin;
         }
 
         _handlerHeadTextCo = Timing.RunCoroutine(ShowHeadTextUI(1f), "HeadTextUI");
@@ -511,7 +512,11 @@ public class SnowBoardPlayer : PlayableCharacter
         }
 
         base.Update();
+    }
 
+    // GUI calls work only inside OnGUI.
+    void OnGUI()
+    {
         if (debugVelocity)
         {
             GUIStyle st = new GUIStyle();

@@ -66,6 +66,7 @@ namespace Host
             HealthBarComponent health = go.AddComponent<HealthBarComponent>();
             health.isAutoDecrease = true;
             health.HPComp = Child("HP Comp", go.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+            Child("HP", health.HPComp.transform, typeof(SpriteRenderer));
             PlayerEffectComp effects = go.AddComponent<PlayerEffectComp>();
             effects.LineRunParticle = Child("Line Run Particle", effect, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
             effects.BoardDustParticle = Child("Board Dust", effect, typeof(ParticleSystem)).GetComponent<ParticleSystem>();

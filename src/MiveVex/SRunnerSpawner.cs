@@ -304,7 +304,7 @@ namespace MiveVex
 
                 // In hardcore, fly and rocket items in a new section are hidden, inactive ones
                 // included.
-                if (CurrentDifficulty() == Pool.SRunMapDifficulty.HARDCORE)
+                if (go != null && CurrentDifficulty() == Pool.SRunMapDifficulty.HARDCORE)
                 {
                     List<MoreMountains.InfiniteRunnerEngine.ResetableGameObject> itemList = new List<MoreMountains.InfiniteRunnerEngine.ResetableGameObject>();
                     go.GetComponentsInChildren(true, itemList);

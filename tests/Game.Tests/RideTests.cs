@@ -70,7 +70,11 @@ namespace Game.Tests
         public void CoinsCountOneFiveAndTen()
         {
             Ride();
-            foreach (int total in new[] { 1, 6, 16 }) Until(() => Data.ingameTotalCoin == total);
+            foreach (int total in new[] { 1, 6, 16 })
+            {
+                Until(() => Data.ingameTotalCoin == total);
+                Assert.Contains("Velocity Text: + " + total + " <sprite=5>", player.Screen()); // quick pickups add up over the rider
+            }
             player.Wait(1.1f);
             Assert.Contains("Coin: 16", player.Screen());
         }
@@ -81,8 +85,11 @@ namespace Game.Tests
             Ride();
             Until(() => rider.transform.position.z > 75f);
             player.Command("swipe left");
+            rider.healthComponent.hasOwnHealthBar = true;
             float before = Health;
             Until(() => Health <= before - 50f);
+            player.Wait(0.1f);
+            Assert.Equal(Health / rider.healthComponent.maxHealth, rider.transform.Find("HP Comp/HP").localScale.x, 3); // the rider's own bar
             rider.healthComponent.OnHitDeadObstacle(); // within the grace time: not counted
             player.Wait(0.3f);
             Assert.False(rider.isDead);
