@@ -54,8 +54,11 @@ public class Board : MonoBehaviour
         {
             for (int i = 0; i < BoardColorRenderer.Length; i++)
             {
-                // Unlike SetRuntimeMaterials, this loop does not skip null entries.
-                BoardColorRenderer[i].gameObject.SetActive(false);
+                // Null entries are skipped, as in SetRuntimeMaterials.
+                if (BoardColorRenderer[i] != null)
+                {
+                    BoardColorRenderer[i].gameObject.SetActive(false);
+                }
             }
         }
     }

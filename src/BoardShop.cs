@@ -86,7 +86,10 @@ public class BoardShop : MonoBehaviour
             // Colour variants and particles start hidden; only the base mesh is shown in the shop.
             foreach (var renderer in boardItems[i].BoardColorRenderer)
             {
-                renderer.gameObject.SetActive(false);
+                if (renderer != null)
+                {
+                    renderer.gameObject.SetActive(false);
+                }
             }
             
             if (boardItems[i].ParticleObject != null)

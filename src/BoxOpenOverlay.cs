@@ -298,6 +298,8 @@ public class BoxOpenOverlay : ADBoxDisplay
                         DestroyCurrentSelectedBox();
                         ShowReward(adboxReward);
                     }, delegate (string failedmsg) {
+                        // The box is kept, so it can be opened again.
+                        Switch(Progress.Completed);
                         UIPopup.PopupInfo popup = new UIPopup.PopupInfo(failedmsg, "OK", null);
                         PopupObject.ShowPopup(popup);
                     });

@@ -346,7 +346,8 @@ public class LanguageManager : Singleton<LanguageManager>
     public const string savedStringKey = "LanguageDictionaly";
     /// <summary>
     /// Uses the cached texts only while the saved version matches the server version, or when
-    /// server data is not loaded yet; otherwise it stores the new version and downloads again.
+    /// server data is not loaded yet; otherwise it downloads again, and the download stores the
+    /// new version.
     /// </summary>
     protected override void Awake()
     {
@@ -361,9 +362,7 @@ public class LanguageManager : Singleton<LanguageManager>
                 InitLanguageStrings(jsonString);
             }else
             {
-                // The version is saved before the download ends, so a failed download leaves the
-                // old texts cached under the new version and they are used on the next launch.
-                PlayerPrefs.SetString(versionKey, GlobalProperties.data.GetString(versionKey));
+                // The new version is saved with the texts once the download has arrived.
     			GetLanguageDicFromServer();
             }
         }
@@ -374,15 +373,15 @@ public class LanguageManager : Singleton<LanguageManager>
     }
 
     /// <summary>
-    /// Asks the server for the text table, caches its JSON, then builds the lookup dictionaries in
-    /// the response callback.
+    /// Asks the server for the text table, caches its JSON and version, then builds the lookup
+    /// dictionaries in the response callback.
     /// </summary>
     private void GetLanguageDicFromServer()
     {
         var request = new LogEventRequest().SetEventKey("getLanguageDic");
         request.Send((response) =>
         {
-            if (response.HasErrors)
+            if (response.HasErrors || response.ScriptData?.GetGSData("data") == null)
             {
                 // No table from the server: the built-in texts, keyed as the server's are (t000 onward).
                 AllLanguageDict = new Dictionary<string, Dictionary<string, string>>
@@ -395,6 +394,10 @@ public class LanguageManager : Singleton<LanguageManager>
             }
             GSData scriptData = response.ScriptData.GetGSData("data");
             PlayerPrefs.SetString(savedStringKey, scriptData.JSON);
+            if (GlobalProperties.data != null)
+            {
+                PlayerPrefs.SetString(versionKey, GlobalProperties.data.GetString(versionKey));
+            }
             InitLanguageStrings(scriptData.JSON);
         });
     }

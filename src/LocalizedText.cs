@@ -80,6 +80,12 @@ public class LocalizedText : MonoBehaviour
                     textMeshProText.text = LanguageManager.GetCurrentLanguageByCountryCode(this.elements[i].key);
                 }
             }
+
+            // Plain Text fields take the new language too; they have no font to swap.
+            if (this.elements[i].uiText != null && this.elements[i].key != string.Empty)
+            {
+                this.elements[i].uiText.text = LanguageManager.GetCurrentLanguageByCountryCode(this.elements[i].key);
+            }
         }
     }
 

@@ -51,7 +51,11 @@ public class RewardPopup : MonoBehaviour
 
     public void Close()
     {
-        // Only hides the popup; models instantiated into ModelContainer are not removed here.
+        // Hides the popup and removes the prize models instantiated into ModelContainer.
         ownObject.SetActive(false);
+        foreach (Transform model in ModelContainer)
+        {
+            Destroy(model.gameObject);
+        }
     }
 }

@@ -57,6 +57,14 @@ namespace Game.Tests
             Match odds = Regex.Match(player.Screen(), "Box1CoinCount: (\\d+)~(\\d+)\nBox1CoinPercent: 100%");
             Assert.True(odds.Success);
             player.Tap("BoxInfoExit");
+            // an open that fails leaves the box to be opened again
+            long end = Data.CurrentAdBox.endDate;
+            player.Tap("OpenBoxBtn");
+            Data.CurrentAdBox.endDate = end + 3600000; // refused: not ready yet
+            player.Wait(3f);
+            Assert.Contains("The box is not ready yet", player.Screen());
+            player.Tap("PopupButton1");
+            Data.CurrentAdBox.endDate = end;
             player.Tap("OpenBoxBtn");
             player.Wait(3f);
             Assert.InRange(Data.totalCoin, int.Parse(odds.Groups[1].Value), int.Parse(odds.Groups[2].Value));
