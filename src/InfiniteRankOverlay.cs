@@ -45,8 +45,8 @@ public class InfiniteRankOverlay : MonoBehaviour
             int weekCount = scriptData.GetInt("weekCount") ?? 0;
             long endDateTime = scriptData.GetLong("weekEnd") ?? 0;
             
-            // Each call starts another countdown coroutine and stores only the newest handle, so
-            // OnDestroy stops just that one.
+            // The countdown of an earlier call is stopped, so OnDestroy stops the only one left.
+            Timing.KillCoroutines(this.handler);
             this.handler = Timing.RunCoroutine(this.printRemainTime(weekCount, endDateTime));
 
             TimeText.gameObject.SetActive(true);

@@ -18,6 +18,7 @@ public class MainCharacterBtn : MonoBehaviour
     public TextMeshProUGUI levelText;
 
     private int lastSelectedIndex;
+    private int lastLevel;
 
     private void Awake()
     {
@@ -30,11 +31,14 @@ public class MainCharacterBtn : MonoBehaviour
         if (Singleton<GameDataManager>.IsExist() && Singleton<GameDataManager>.Instance.userData != null)
         {
             int selectedIndex = Singleton<GameDataManager>.Instance.userData.selectedCharacterIndex;
-            if (lastSelectedIndex != selectedIndex)
+            int level = Singleton<GameDataManager>.Instance.characterArray[selectedIndex].level;
+            // A level-up of the selected character refreshes the level text too.
+            if (lastSelectedIndex != selectedIndex || lastLevel != level)
             {
                 ChangeCharacterData(Singleton<GameDataManager>.Instance.characterArray[selectedIndex]);
             }
             lastSelectedIndex = selectedIndex;
+            lastLevel = level;
 
             // Checked every frame since level-up availability can change without the selection
             // changing.

@@ -503,7 +503,8 @@ public class MainUIController : Singleton<MainUIController>
     public bool IsScrollSnapped(bool toRight)
     {
         // Being at either end of the scroll range also counts as snapped.
-        return UnityEngine.Mathf.Approximately(GetScrollOffset(toRight), 0) || currScrollPoint <= 0 || currScrollPoint >= scrollLength;
+        // Resting on a stage gives offset 0 toward the right and 1 toward the left.
+        return UnityEngine.Mathf.Approximately(GetScrollOffset(toRight), 0) || UnityEngine.Mathf.Approximately(GetScrollOffset(toRight), 1) || currScrollPoint <= 0 || currScrollPoint >= scrollLength;
     }
 
     public bool IsSwipeToRightFromPrev()
@@ -709,14 +710,16 @@ public class MainUIController : Singleton<MainUIController>
         {
             // Once clamped, further input at the edge changes nothing, so the poses are not
             // reapplied every frame.
-            if (currentStageIdx == 0) return;
+            if (currScrollPoint == 0) return;
             
             currentStageIdx = 0;
             currScrollPoint = 0;
+            MoveContainer(0, 1, 1, false);
             UpandDown(modelTransforms[0], modelTransforms[1], 1);
             Twist(modelTransforms[0], modelTransforms[1], 1, false);
             UpdateSkybox(0, 1, 1);
             UpdateFogColor(0, 1, 1);
+            SnapTitleAndIndicator(0, false);
         }
         else if (UnityEngine.Mathf.Approximately(scrollLength, nextPoint) || nextPoint >= scrollLength)
         {
@@ -724,10 +727,12 @@ public class MainUIController : Singleton<MainUIController>
             
             currentStageIdx = stageLength - 1;
             currScrollPoint = scrollLength;
+            MoveContainer(currentStageIdx, currentStageIdx - 1, 1, true);
             UpandDown(modelTransforms[currentStageIdx], modelTransforms[currentStageIdx - 1], 1);
             Twist(modelTransforms[currentStageIdx], modelTransforms[currentStageIdx - 1], 1, true);
             UpdateSkybox(currentStageIdx, currentStageIdx - 1, 1);
             UpdateFogColor(currentStageIdx, currentStageIdx - 1, 1);
+            SnapTitleAndIndicator(currentStageIdx, true);
         }
         else
         {

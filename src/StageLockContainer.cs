@@ -136,6 +136,8 @@ public class StageLockContainer : MonoBehaviour
                         MainUIController.Instance.PlayStage(chapter, uiOrder, true);
                     });
                 }
+                // Infinity mode needs no purchase: the purchase branch below is skipped.
+                return;
             }
             else
             {

@@ -298,8 +298,12 @@ public class StageObject : MonoBehaviour
                     else
                     {
                         CompleteRewardParent.SetActive(true);
-                        // A new board instance is created on every call that reaches here, under
-                        // the spawn position.
+                        // The board of an earlier call is replaced by a new instance under the
+                        // spawn position.
+                        foreach (Transform old in RewardBoardSpawnPosition)
+                        {
+                            Destroy(old.gameObject);
+                        }
                         GameObject rb = Instantiate(Resources.Load(data2.prefabPath) as GameObject, RewardBoardSpawnPosition);
                         rb.GetComponent<Board>().ParticleOff();
                     }

@@ -37,8 +37,8 @@ namespace MiveVex
         }
 
         /// <summary>
-        /// Each call adds another click listener without removing earlier ones, so refreshing twice
-        /// makes one click run the handler twice.
+        /// Each call replaces the click listener, so a click runs the handler once however often the
+        /// button is refreshed.
         /// </summary>
         public void RefreshUI()
         {
@@ -68,6 +68,7 @@ namespace MiveVex
                 ButtonImg.sprite = purchasedSprite;
                 ButtonImg.color = Color.white;
                 ChapterIndexText.color = Color.gray;
+                ChapterIndexText.gameObject.SetActive(true);
                 LockIcon.gameObject.SetActive(false);
             }
             else if (GameDataManager.Instance.chapterData.GetChapterByID(chapter.GetPrevChapterID()).IsClear())
@@ -75,14 +76,15 @@ namespace MiveVex
                 ButtonImg.sprite = unpurchasedSprite;
                 ButtonImg.color = Color.white;
                 ChapterIndexText.color = Color.white;
+                ChapterIndexText.gameObject.SetActive(true);
                 LockIcon.gameObject.SetActive(false);
             }
             else
             {
                 ButtonImg.sprite = purchasedSprite;
                 ButtonImg.color = Color.black;
-                // This deactivates the index text rather than recoloring it, and no branch here
-                // reactivates it.
+                // This deactivates the index text rather than recoloring it; the branches above
+                // reactivate it.
                 ChapterIndexText.gameObject.SetActive(false);
                 LockIcon.gameObject.SetActive(true);
             }
@@ -90,6 +92,7 @@ namespace MiveVex
             // If both fields are integers this is integer division, e.g. 300/500 gives 0, so the
             // slider reads 0 until the goal is reached.
             ProgressSlider.value = chapter.highDistance / chapter.goalDistance;
+            ChapterBtn.onClick.RemoveAllListeners();
             ChapterBtn.onClick.AddListener(() =>
             {
                 MainUIController.Instance.SetIndex(chapter.MySortingOrder);
@@ -151,6 +154,7 @@ namespace MiveVex
             ChapterIndexText.color = Color.gray;
             LockIcon.gameObject.SetActive(false);
             ProgressSlider.value = 1.0f;
+            ChapterBtn.onClick.RemoveAllListeners();
             ChapterBtn.onClick.AddListener(() => { GameDataManager.Instance.LoadTutorialScene(); });
             // Requires chapterIcons to hold at least one sprite.
             ChapterIcon.sprite = chapterIcons[0];

@@ -93,6 +93,16 @@ namespace Game.Tests
             Assert.Contains("[UnlockBtn]", Shows(player, 2));
             player.Swipe("left");
             Assert.Contains("LockedText: LOCKED", Shows(player, 3));
+
+            // a flick past the first chapter stops the models on it
+            Vector2 start = new Vector2(Screen.width / 2f, Screen.height / 2f), end = start + new Vector2(Screen.width * 0.7f, 0f);
+            Menu.SetIndex(1);
+            Input.QueueTouches(new Touch { position = start, phase = TouchPhase.Began });
+            Input.QueueTouches(new Touch { position = end, phase = TouchPhase.Moved });
+            Input.QueueTouches(new Touch { position = end, phase = TouchPhase.Ended });
+            player.Wait(1f);
+            Shows(player, 0);
+            Assert.Equal(0f, Menu.spawnContainer.localPosition.z, 3);
             Assert.Empty(Engine.Errors);
         }
 

@@ -65,6 +65,13 @@ namespace Game.Tests
             player = Play.Boot(keepPrefs: true);
             Assert.Contains("CharacterBtnLevel: LV.2", player.Screen());
             Assert.Equal(1, Data.GetEquipedCharacter().index);
+            // the next level-up shows on the button as the menu comes back
+            Data.AddCoinByTest(7500);
+            player.Tap("CharacterBtn");
+            player.Tap("LevelUpBtn");
+            player.Tap("PopupButton1");
+            player.Tap("CharacterBack");
+            Assert.Contains("CharacterBtnLevel: LV.3", player.Screen());
             Assert.Empty(Engine.Errors);
         }
 
