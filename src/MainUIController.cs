@@ -504,7 +504,8 @@ public class MainUIController : Singleton<MainUIController>
     {
         // Being at either end of the scroll range also counts as snapped.
         // Resting on a stage gives offset 0 toward the right and 1 toward the left.
-        return UnityEngine.Mathf.Approximately(GetScrollOffset(toRight), 0) || UnityEngine.Mathf.Approximately(GetScrollOffset(toRight), 1) || currScrollPoint <= 0 || currScrollPoint >= scrollLength;
+        float offset = GetScrollOffset(toRight);
+        return UnityEngine.Mathf.Approximately(offset, 0) || UnityEngine.Mathf.Approximately(offset, 1) || currScrollPoint <= 0 || currScrollPoint >= scrollLength;
     }
 
     public bool IsSwipeToRightFromPrev()
