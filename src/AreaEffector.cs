@@ -28,14 +28,14 @@ public class AreaEffector : ResetableGameObject, IEventPlay {
 		base.OnRespawn ();
 		isOn = false;
 	}
-	public void OnAreaDetected (GameObject gameObject, GameObject myObject)
+	public void OnAreaDetected (GameObject targetObject, GameObject myObject)
 	{
 		
 		// isOn latches on first contact, so the achievement, sound and launch fire once per
 		// respawn even if the area is entered again.
 		if (!isOn) {
 			isOn = true;
-			player = gameObject;
+			player = targetObject;
 			ri = player.GetComponent<RigidbodyInterface> ();
 
 			sbp = player.GetComponent<SnowBoardPlayer> ();

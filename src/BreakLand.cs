@@ -59,19 +59,19 @@ public class BreakLand : NetworkBehaviour {
         particle.gameObject.SetActive(true);
     }
     //hook
-    void OnChange(bool flag)
+    void OnChange(bool on)
     {
-        Switch(flag);
+        Switch(on);
     }
     //remote process
 	[ClientRpc]
-	void RpcSwitch(bool flag)
+	void RpcSwitch(bool on)
     {
-        Switch(flag);
+        Switch(on);
     }
-    void Switch(bool flag)
+    void Switch(bool on)
     {
-		if(flag){
+		if(on){
 			collider.enabled = true;
 			land.gameObject.SetActive(true);
 			particle.gameObject.SetActive(false);	
@@ -86,7 +86,7 @@ public class BreakLand : NetworkBehaviour {
     /// <summary>
     /// Server only; changes visuals on clients without touching isOn.
     /// </summary>
-    public void CallRpcSwitch(bool flag)
+    public void CallRpcSwitch(bool on)
     {
         if (!NetworkServer.active)
         {
@@ -98,7 +98,7 @@ public class BreakLand : NetworkBehaviour {
         writer.Write((short)2);
         writer.WritePackedUInt32((uint)kRpcRpcSwitch);
         writer.Write(GetComponent<NetworkIdentity>().netId);
-        writer.Write(flag);
+        writer.Write(on);
         SendRPCInternal(writer, 0, "RpcSwitch");      
     }
 
@@ -133,22 +133,22 @@ public class BreakLand : NetworkBehaviour {
             writer.Write(isOn);
             return true;
         }
-        bool flag = false;
+        bool wroteDirtyBits = false;
         if ((syncVarDirtyBits & 1) != 0)
         {
-            if (!flag)
+            if (!wroteDirtyBits)
             {
                 writer.WritePackedUInt32(syncVarDirtyBits);
-                flag = true;
+                wroteDirtyBits = true;
             }
             writer.Write(isOn);
         }
         // The mask is always written so the reader can read it first.
-        if (!flag)
+        if (!wroteDirtyBits)
         {
             writer.WritePackedUInt32(syncVarDirtyBits);
         }
-        return flag;
+        return wroteDirtyBits;
     }
 
     public override void OnDeserialize(NetworkReader reader, bool initialState)
@@ -160,8 +160,8 @@ public class BreakLand : NetworkBehaviour {
             Switch(isOn);
             return;
         }
-        int num = (int)reader.ReadPackedUInt32();
-        if ((num & 1) != 0)
+        int dirtyBits = (int)reader.ReadPackedUInt32();
+        if ((dirtyBits & 1) != 0)
         {
             isOn = reader.ReadBoolean();
             OnChange(isOn);

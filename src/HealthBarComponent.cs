@@ -121,7 +121,7 @@ public class HealthBarComponent : MonoBehaviour {
 	float AddHealth (float amount) {
 
 		float currentBeforeHealth = currentHealth;
-		bool palyVFX = true;
+		bool playVFX = true;
 
 		// 데미지
 		if (amount < 0) {
@@ -133,12 +133,12 @@ public class HealthBarComponent : MonoBehaviour {
 				currentHealth += amount;
 			
 			}
-			palyVFX = false;
+			playVFX = false;
 		} 
 		// 힐
 		else {
 			currentHealth += amount;
-			palyVFX = true;
+			playVFX = true;
 
 			// A heal while already full returns early and skips the UI update.
 			if(currentBeforeHealth >= maxHealth && currentHealth >= maxHealth) {
@@ -156,7 +156,7 @@ public class HealthBarComponent : MonoBehaviour {
 		}
 
 		// UI 업데이트 호출
-		Singleton<HealthBarUI>.Instance.UpdateHealth(maxHealth, currentHealth, palyVFX);
+		Singleton<HealthBarUI>.Instance.UpdateHealth(maxHealth, currentHealth, playVFX);
 
 		return currentHealth;
 	}

@@ -5,9 +5,9 @@ using UnityEngine;
 /// </summary>
 public interface IEventPlay
 {
-    void OnAreaDetected(GameObject gameObject, GameObject myObject);
+    void OnAreaDetected(GameObject targetObject, GameObject myObject);
 
     void OnAreaStay(GameObject targetObject, GameObject myObject);
 
-    void OnAreaExit(GameObject gameObject);
+    void OnAreaExit(GameObject targetObject);
 }

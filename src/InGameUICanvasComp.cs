@@ -119,8 +119,7 @@ public class InGameUICanvasComp : Singleton<InGameUICanvasComp> {
         else {
             // Past the finish the score shows 100% and the slider is pinned full.
             if (scoreValue >= finishDistance) {
-                float progress = 100;
-                score.text = string.Format("{0}%", (int)progress);
+                score.text = string.Format("{0}%", 100);
                 DistanceSlider.gameObject.SetActive(true);
                 DistanceSlider.value = 1;
             }

@@ -47,20 +47,18 @@ public class InGameUIRewardCanvas : MonoBehaviour
             Vector3 euler = BoardSpawnTransform.localEulerAngles;
             // Turns at 45 degrees per second regardless of frame rate, so a full turn takes 8
             // seconds.
-            float angly = euler.y + (45f * Time.deltaTime);
+            float angleY = euler.y + (45f * Time.deltaTime);
 
-            BoardSpawnTransform.localEulerAngles = new Vector3(euler.x, angly, euler.z);
+            BoardSpawnTransform.localEulerAngles = new Vector3(euler.x, angleY, euler.z);
         }
     }
     private void OpenBoardScreen()
     {
-        CameraBehavior cb = CameraBehavior.Instance as CameraBehavior;
-        cb.GetComponent<MobileBlur>().enabled = true;
+        CameraBehavior.Instance.GetComponent<MobileBlur>().enabled = true;
         RewardScreen.SetActive(true);
 
-        var bd = _bd;
-        var boardName = bd.name;
-        var boardPrefabPath = bd.prefabPath;
+        var boardName = _bd.name;
+        var boardPrefabPath = _bd.prefabPath;
 
         Debug.Log("board name : " + boardName + " / prefabpath : " + boardPrefabPath);
         BoardNameTextMesh.text = boardName;

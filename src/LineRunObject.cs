@@ -8,11 +8,11 @@ using UnityEngine;
 /// </summary>
 public class LineRunObject : ResetableGameObject, IEventPlay
 {
-    public void OnAreaDetected(GameObject gameObject, GameObject myObject)
+    public void OnAreaDetected(GameObject targetObject, GameObject myObject)
     {
     }
 
-    public void OnAreaExit(GameObject gameObject)
+    public void OnAreaExit(GameObject targetObject)
     {
     }
 

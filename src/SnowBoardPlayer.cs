@@ -249,7 +249,7 @@ public class SnowBoardPlayer : PlayableCharacter
 
     private float lastLineRunEnterTime;
     private float _buttonFactor;
-    private bool lastEnterDirectioIsRight;
+    private bool lastEnterDirectionIsRight;
 
     [Space(10)]
     [Header("Auto Z axis Force")]
@@ -312,7 +312,7 @@ public class SnowBoardPlayer : PlayableCharacter
     public ColorPlayerComp colorComponent { get; private set; }
     public HealthBarComponent healthComponent { get; private set; }
     public PlayerEffectComp playerEffectComp { get; private set; }
-    public CollectorComponent collecterComponent { get; private set; }
+    public CollectorComponent collectorComponent { get; private set; }
     #endregion
 
     #region Effect
@@ -449,10 +449,9 @@ public class SnowBoardPlayer : PlayableCharacter
         colorComponent = GetComponent<ColorPlayerComp>();
         healthComponent = GetComponent<HealthBarComponent>();
         playerEffectComp = GetComponent<PlayerEffectComp>();
-        collecterComponent = GetComponent<CollectorComponent>();
+        collectorComponent = GetComponent<CollectorComponent>();
 
-        var headText = this.transform.Find("Velocity Text");
-        playerHeadText = headText.GetComponent<TextMeshPro>();
+        playerHeadText = this.transform.Find("Velocity Text").GetComponent<TextMeshPro>();
 
         if (healthComponent != null)
         {
@@ -546,7 +545,7 @@ public class SnowBoardPlayer : PlayableCharacter
 
     protected override void UpdateAllMecanimAnimators()
     {
-        if (lastEnterDirectioIsRight)
+        if (lastEnterDirectionIsRight)
         {
             _buttonFactor = rightOnGoingFactor;
         }
@@ -880,7 +879,7 @@ public class SnowBoardPlayer : PlayableCharacter
             return;
         }
 
-        lastEnterDirectioIsRight = false;
+        lastEnterDirectionIsRight = false;
 
         _stateStackManager.CurrentState().LeftStart();
 
@@ -928,7 +927,7 @@ public class SnowBoardPlayer : PlayableCharacter
             return;
         }
 
-        lastEnterDirectioIsRight = true;
+        lastEnterDirectionIsRight = true;
 
         _stateStackManager.CurrentState().RightStart();
 

@@ -94,7 +94,7 @@ public class TutorialManager : Singleton<TutorialManager>
         });
 
         SoundManager.Instance.PlayBackgroundMusicTutorial();
-        EventLogManager.SendEventLog($"{EventLogKeys.NEW_ONE_TUTORIAL_START}");
+        EventLogManager.SendEventLog(EventLogKeys.NEW_ONE_TUTORIAL_START);
 
         // An out-of-range index leaves every level in its scene state instead of throwing.
         if (tutorialLevels != null && tutorialIndex < tutorialLevels.Length)
@@ -149,14 +149,14 @@ public class TutorialManager : Singleton<TutorialManager>
         Tutorial.GetTutorial(tutorialIndex).IsComplete = true;
         // Kills all coroutines before the scene change so none run against destroyed objects.
         Timing.KillCoroutines();
-        EventLogManager.SendEventLog($"{EventLogKeys.NEW_ONE_TUTORIAL_SKIP}");
+        EventLogManager.SendEventLog(EventLogKeys.NEW_ONE_TUTORIAL_SKIP);
         GotoMain();
     }
 
     public void FinishTutorial()
     {
         Tutorial.GetTutorial(tutorialIndex).IsComplete = true;
-        EventLogManager.SendEventLog($"{EventLogKeys.NEW_ONE_TUTORIAL_COMPLETE}");
+        EventLogManager.SendEventLog(EventLogKeys.NEW_ONE_TUTORIAL_COMPLETE);
 
         GameDataManager.Instance.SaveTutorialIngameData();
 
@@ -233,14 +233,14 @@ public class TutorialManager : Singleton<TutorialManager>
     /// Repeated requests for the current state return early, so the blur and time scale are set
     /// only on a real change.
     /// </summary>
-    public void FreezePlayerMoving(bool isRequesetFreeze)
+    public void FreezePlayerMoving(bool isRequestFreeze)
     {
-        if(isPlayerFreezed == isRequesetFreeze)
+        if(isPlayerFreezed == isRequestFreeze)
         {
             return;
         }
 
-        isPlayerFreezed = isRequesetFreeze;
+        isPlayerFreezed = isRequestFreeze;
         if (isPlayerFreezed)
         {
             CameraBehavior.Instance.GetComponent<MobileBlur>().enabled = true;

@@ -24,9 +24,9 @@ public class TutorialPanelConnector : MonoBehaviour
         });
     }
 
-    IEnumerator<float> OpenAfter(float v)
+    IEnumerator<float> OpenAfter(float delay)
     {
-        yield return Timing.WaitForSeconds(v);
+        yield return Timing.WaitForSeconds(delay);
         gameObject.SetActive(true);
     }
 

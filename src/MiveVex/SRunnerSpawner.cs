@@ -74,7 +74,7 @@ namespace MiveVex
         {
             if (Singleton<GameDataManager>.IsExist())
             {
-                dataManager = Singleton<GameDataManager>.Instance as GameDataManager;
+                dataManager = Singleton<GameDataManager>.Instance;
                 if(dataManager.userData != null && dataManager.userData.GetSelectedChapter() != null)
                 {
                     if (!dataManager.userData.GetSelectedChapter().isInfinityMode)
@@ -87,7 +87,7 @@ namespace MiveVex
             }
             else
             {
-                dataManager = Singleton<SceneTestGameDataManager>.Instance as SceneTestGameDataManager;
+                dataManager = Singleton<SceneTestGameDataManager>.Instance;
             }
 
             base.Awake();
@@ -212,45 +212,45 @@ namespace MiveVex
             }
             var spawnPosition = new Vector3(this._lastSpawnedTransform.position.x, this._lastSpawnedTransform.position.y + gapYPos, this._lastSpawnedTransform.position.z + spawnZGap);
 
-            GameObject intantObject = null;
+            GameObject mapObject = null;
             switch (diff)
             {
                 case Pool.SRunMapDifficulty.SUPER_EASY:
-                    _SRunPooler.CoinMapPool.TryGetValue(Pool.SRunMapDifficulty.SUPER_EASY, out intantObject);
+                    _SRunPooler.CoinMapPool.TryGetValue(Pool.SRunMapDifficulty.SUPER_EASY, out mapObject);
                     break;
 
                 case Pool.SRunMapDifficulty.EASY:
-                    _SRunPooler.CoinMapPool.TryGetValue(Pool.SRunMapDifficulty.EASY, out intantObject);
+                    _SRunPooler.CoinMapPool.TryGetValue(Pool.SRunMapDifficulty.EASY, out mapObject);
                     break;
 
                 case Pool.SRunMapDifficulty.NORMAL:
-                    _SRunPooler.CoinMapPool.TryGetValue(Pool.SRunMapDifficulty.NORMAL, out intantObject);
+                    _SRunPooler.CoinMapPool.TryGetValue(Pool.SRunMapDifficulty.NORMAL, out mapObject);
                     break;
 
                 case Pool.SRunMapDifficulty.HARD:
-                    _SRunPooler.CoinMapPool.TryGetValue(Pool.SRunMapDifficulty.HARD, out intantObject);
+                    _SRunPooler.CoinMapPool.TryGetValue(Pool.SRunMapDifficulty.HARD, out mapObject);
                     break;
 
                 case Pool.SRunMapDifficulty.HARDCORE:
-                    intantObject = _SRunPooler.FinishhMap;
+                    mapObject = _SRunPooler.FinishhMap;
                     break;
 
                 default:
-                    intantObject = null;
+                    mapObject = null;
                     break;
             }
 
             // If the pool has no section for the level, nothing is placed and the last section is
             // kept.
-            if (intantObject != null)
+            if (mapObject != null)
             {
-                intantObject.transform.SetPositionAndRotation(spawnPosition, Quaternion.identity);
-                intantObject.SetActive(true);
+                mapObject.transform.SetPositionAndRotation(spawnPosition, Quaternion.identity);
+                mapObject.SetActive(true);
 
                 // Fly items on the outgoing section are hidden before tracking moves to the new
                 // one.
                 RemoveLastMapFlyItem(LastSpawnedTransform);
-                LastSpawnedTransform = intantObject.transform;
+                LastSpawnedTransform = mapObject.transform;
             }
         }
 

@@ -31,16 +31,16 @@ namespace MiveVex
                 CityNameText.text = text;
             }
 
-            string tmp = "";
+            string difficultyIcons = "";
             for (int i = 0; i < difficulty; i++)
             {
                 // One sprite tag per difficulty point; 3 gives three icons, 0 or negative gives an
                 // empty string.
-                tmp += "<sprite=7>";
+                difficultyIcons += "<sprite=7>";
             }
             if (DifficultyText)
             {
-                DifficultyText.text = tmp;
+                DifficultyText.text = difficultyIcons;
             }
 
             if (newBadge)

@@ -97,13 +97,13 @@ namespace MiveVex
         IEnumerator<float> ResumeCameraRotation(float duration)
         {
             float startTime = Time.realtimeSinceStartup;
-            float interporation = 0f;
+            float interpolation = 0f;
 
             while(true)
             {
                 // Adds total time elapsed each frame, so the Lerp factor grows faster than
                 // linearly and reaches 1 before the duration is up.
-                interporation += Time.realtimeSinceStartup - startTime;
+                interpolation += Time.realtimeSinceStartup - startTime;
 
                 if (startTime + duration <= Time.realtimeSinceStartup)
                 {
@@ -111,7 +111,7 @@ namespace MiveVex
                     break;
                 }
 
-                Camera.main.transform.rotation = Quaternion.Lerp(Camera.main.transform.rotation, cameraRotation, interporation / duration);
+                Camera.main.transform.rotation = Quaternion.Lerp(Camera.main.transform.rotation, cameraRotation, interpolation / duration);
                 yield return Timing.WaitForOneFrame;
             }
             
@@ -135,11 +135,11 @@ namespace MiveVex
         IEnumerator<float> TimeLerpTo(float duration, float endTimeScale)
         {
             float startTime = Time.realtimeSinceStartup;
-            float interporation = 0f;
+            float interpolation = 0f;
 
             while (true)
             {
-                interporation += Time.realtimeSinceStartup - startTime;
+                interpolation += Time.realtimeSinceStartup - startTime;
 
                 if (startTime + duration <= Time.realtimeSinceStartup)
                 {
@@ -147,7 +147,7 @@ namespace MiveVex
                     break;
                 }
 
-                Time.timeScale = Mathf.Lerp(Time.timeScale, endTimeScale, interporation / duration);
+                Time.timeScale = Mathf.Lerp(Time.timeScale, endTimeScale, interpolation / duration);
                 yield return Timing.WaitForOneFrame;
             }
         }
@@ -256,12 +256,12 @@ namespace MiveVex
 
         IEnumerator<float> FadeTo(Image image, float alphaGoal)
         {
-            float fadeInDuration = 0.3f;
+            float fadeDuration = 0.3f;
             // The counter grows by deltaTime/0.3 and ends at 0.3, so the fade lasts about 0.09 s
             // scaled, longer while the game is slowed.
-            for (float timeSinceStartup = 0.0f; timeSinceStartup < fadeInDuration; timeSinceStartup += Time.deltaTime / fadeInDuration)
+            for (float progress = 0.0f; progress < fadeDuration; progress += Time.deltaTime / fadeDuration)
             {
-                image.color = new Color(image.color.r, image.color.g, image.color.b, Mathf.Lerp(image.color.a, alphaGoal, (timeSinceStartup / fadeInDuration)));
+                image.color = new Color(image.color.r, image.color.g, image.color.b, Mathf.Lerp(image.color.a, alphaGoal, (progress / fadeDuration)));
 
                 yield return Timing.WaitForOneFrame;
             }

@@ -40,7 +40,7 @@ namespace MiveVex.State
             if (tweenPathPositions != null && tweenPathPositions.Length > 0)
             {
                 // setSpeed sets the pace, so the 0 duration given here has no effect.
-                var tween = LeanTween.move(this.player.gameObject, tweenPathPositions, 0f)
+                LeanTween.move(this.player.gameObject, tweenPathPositions, 0f)
                 .setSpeed(nowVelocity)
                 .setOrientToPath(true)
                 .setOnComplete(MoveComplete)
@@ -53,10 +53,8 @@ namespace MiveVex.State
         /// curve runs straight from the player to the first node; the rest are passed on as they
         /// are.
         /// </summary>
-        private Vector3[] CreateLeanTweenPathPosition(Vector3 playerPosition, Vector3[] linesLocalPosition)
+        private Vector3[] CreateLeanTweenPathPosition(Vector3 playerPosition, Vector3[] nodes)
         {
-            Vector3[] nodes = linesLocalPosition;
-
             // Needs at least one node; an empty array fails on nodes[0].
             int needNodeCount = nodes.Length + 4;
 
@@ -70,8 +68,7 @@ namespace MiveVex.State
 
             for (int i = 0; i < nodes.Length; i++)
             {
-                int tempIndex = i + 4;
-                pathNodes[tempIndex] = nodes[i];
+                pathNodes[i + 4] = nodes[i];
             }
 
             return pathNodes;

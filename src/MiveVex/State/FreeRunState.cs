@@ -203,10 +203,10 @@ namespace MiveVex.State
 				return;
 			ChangeVelocityByMoveDistance ();
 			//change rotation
-			var changeDircetionTime = (Time.timeSinceLevelLoad - _lastChangeDirectionTime) / player.durationOfTurnCalibration;
+			var changeDirectionTime = (Time.timeSinceLevelLoad - _lastChangeDirectionTime) / player.durationOfTurnCalibration;
 			var draftTime = (Time.timeSinceLevelLoad - _lastChangeYAxisTime) / player.durationOfTurnCalibration;
 			RotateToVelocity(draftTime);
-			DrawDriftParticle(changeDircetionTime);
+			DrawDriftParticle(changeDirectionTime);
 			// Clear the area flag after each step. OnAreaStay must set it again on every physics
 			// step, or steering falls back to the ramping multiplier.
 			_onArea = false;
@@ -311,15 +311,15 @@ namespace MiveVex.State
 			var miveVexVelocityVector = Vector3.Cross (_currentFrameGroundNormal, forwardVectorOnVelocity).normalized;
 			_miveVexVelocity = miveVexVelocityVector * _xAxisVelocityMagnitude;
 
-            var initDist = Vector3.Dot (forwardVectorOnVelocity, player.rigidbodyInterface.Velocity);
+            var forwardSpeed = Vector3.Dot (forwardVectorOnVelocity, player.rigidbodyInterface.Velocity);
 			_currentForwardVelocity = Vector3.Project (player.rigidbodyInterface.Velocity, forwardVectorOnVelocity);
 			// If the rider is moving backward along the slope, flip it so acceleration and caps
 			// always act on the forward speed.
-			if (initDist < 0) {
-				initDist = -initDist;
+			if (forwardSpeed < 0) {
+				forwardSpeed = -forwardSpeed;
 				_currentForwardVelocity = -_currentForwardVelocity;
 			}
-			if (initDist < player.calculatedMaxVelocity) {
+			if (forwardSpeed < player.calculatedMaxVelocity) {
 				// Under the cap, ease toward full speed at the accelFactor rate. At or over the
 				// cap, take 2 units per second off the speed instead.
 				var modVelocity = Vector3.Lerp (_currentForwardVelocity, _currentForwardVelocity.normalized * player.calculatedMaxVelocity, Time.fixedDeltaTime * (player.accelFactor));
@@ -346,14 +346,13 @@ namespace MiveVex.State
 			return new Vector3 (player.rigidbodyInterface.Velocity.x, player.rigidbodyInterface.Velocity.y, z);
 		}
 
-		void RotateToVelocity(float changeDircetionTime)
+		void RotateToVelocity(float draftTime)
 		{
             var currentVelocity = player.rigidbodyInterface.Velocity;
             if (currentVelocity.magnitude > 0.1) {
-				var lastNormal = _lastFrameGroundNormalVector3;
 				// _lastFrameGroundNormalVector3 was already set to the current normal in
 				// GetGroundNormal, so this Slerp works on two equal vectors.
-				var smoothedNormal = Vector3.Slerp (lastNormal, _currentFrameGroundNormal, Time.fixedDeltaTime * 10);
+				var smoothedNormal = Vector3.Slerp (_lastFrameGroundNormalVector3, _currentFrameGroundNormal, Time.fixedDeltaTime * 10);
 				var velocityRot = Quaternion.LookRotation (currentVelocity, smoothedNormal);
 				// Higher speed turns the body faster toward the velocity. The interpolation value
 				// goes above 1 at high speed, and Slerp clamps it.
@@ -362,20 +361,20 @@ namespace MiveVex.State
 				player.rigidbodyInterface.InternalRigidBody.MoveRotation (rot);
 
                 //change inclined angle z
-                if (changeDircetionTime > 1)
+                if (draftTime > 1)
                 {
-                    changeDircetionTime = 1;
+                    draftTime = 1;
                 }
                 float inclineAngleByUpVector = 0f;
                 if (_calcuratedHorizontalAxis > 0)
                 {
                     // The lean starts at maxTurnInclinedAngleByUp right after a sharp reversal and
                     // fades to 0 as the draft time reaches 1.
-                    inclineAngleByUpVector = (1 - changeDircetionTime) * player.maxTurnInclinedAngleByUp;
+                    inclineAngleByUpVector = (1 - draftTime) * player.maxTurnInclinedAngleByUp;
                 }
                 else if (_calcuratedHorizontalAxis < 0)
                 {
-                    inclineAngleByUpVector = -(1 - changeDircetionTime) * player.maxTurnInclinedAngleByUp;
+                    inclineAngleByUpVector = -(1 - draftTime) * player.maxTurnInclinedAngleByUp;
                 }
                 inclineAngleByUpVector = Mathf.Lerp(_prevInclineAngleByUpVector, inclineAngleByUpVector, Time.fixedDeltaTime * 10);
                 var axisDifference = _horizontalAxis - _prevHorizontalAxisForVelocity;
@@ -410,11 +409,11 @@ namespace MiveVex.State
 			_xAxisFixTime = Time.timeSinceLevelLoad;
 		}
 
-		void DrawDriftParticle(float changeDircetionTime)
+		void DrawDriftParticle(float changeDirectionTime)
 		{
 			// Spray shows only within one calibration period after a reversal. Moving right sprays
 			// from the left side, and moving left from the right side.
-			if (changeDircetionTime < 1) {
+			if (changeDirectionTime < 1) {
 				if (_currentMoveState == MoveState.RIGHT) {
 					if (!player.RightSideSnowParticle.isStopped)
 						player.RightSideSnowParticle.Stop ();

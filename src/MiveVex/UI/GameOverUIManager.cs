@@ -491,9 +491,9 @@ namespace MiveVex.UI
         /// Counts text linearly from prevValue to endValue over one second of real time, so it
         /// keeps running when the game is paused; e.g. 0 to 500 shows about 250 at half a second.
         /// </summary>
-        IEnumerator<float> TextAddAnimation (TextMeshProUGUI textGO, int prevValue, int endValue, System.Action completeCallback = null)
+        IEnumerator<float> TextAddAnimation (TextMeshProUGUI targetText, int prevValue, int endValue, System.Action completeCallback = null)
         {
-            textGO.color = Color.yellow; // 계산 중임을 시각화 
+            targetText.color = Color.yellow; // 계산 중임을 시각화 
 
             float startTime = Time.realtimeSinceStartup;
             float timeFlow = 0;
@@ -504,15 +504,15 @@ namespace MiveVex.UI
                 timeFlow += Time.realtimeSinceStartup - prevTime;
                 // timeFlow can pass 1 on the last frame, briefly overshooting; the final
                 // assignment below sets the exact endValue.
-                int value = prevValue + ((int) ((float) (endValue - prevValue) * (timeFlow / (float) 1f)));
-                textGO.text = string.Format ("{0:n0}", value);
+                int value = prevValue + (int) ((endValue - prevValue) * (timeFlow / 1f));
+                targetText.text = string.Format ("{0:n0}", value);
 
                 prevTime = Time.realtimeSinceStartup;
                 yield return Timing.WaitForOneFrame;
             }
 
-            textGO.text = string.Format ("{0:n0}", endValue);
-            textGO.color = Color.white;
+            targetText.text = string.Format ("{0:n0}", endValue);
+            targetText.color = Color.white;
 
             completeCallback?.Invoke ();
         }
