@@ -93,11 +93,11 @@ public class ADBoxDisplay : MonoBehaviour
 
                 // Total duration comes from the box type, with any unknown type treated as the
                 // longest.
-                if (GameDataManager.Instance.CurrentAdBox.type == 0)// 5m
+                if (GameDataManager.Instance.CurrentAdBox.type == (int)AdBox.AdBoxType.Min5)// 5m
                     totalTime = 300000;
-                else if (GameDataManager.Instance.CurrentAdBox.type == 1)// 30m
+                else if (GameDataManager.Instance.CurrentAdBox.type == (int)AdBox.AdBoxType.Min30)// 30m
                     totalTime = 1800000;
-                else if (GameDataManager.Instance.CurrentAdBox.type == 2)// 2H
+                else if (GameDataManager.Instance.CurrentAdBox.type == (int)AdBox.AdBoxType.Min120)// 2H
                     totalTime = 7200000;
                 else// 6H
                     totalTime = 21600000;

@@ -72,15 +72,15 @@ public class BoardShop : MonoBehaviour
             // effect rather than with the layout slot.
             spawnObjectParent = itemEffectors[i].Rotator.gameObject;
 
-            var meshRenderers = item.GetComponent<SimpleUI.ThreeD.CanvasMeshElement>();
+            var meshElement = item.GetComponent<SimpleUI.ThreeD.CanvasMeshElement>();
             var focusPoint = item.GetComponent<DynamicScrollPoint>();
 
-            var prefabs = Resources.Load(savedBoardDatas[i].prefabPath) as GameObject;
-            var spawnedObject = Instantiate(prefabs, spawnObjectParent.transform);
+            var prefab = Resources.Load(savedBoardDatas[i].prefabPath) as GameObject;
+            var spawnedObject = Instantiate(prefab, spawnObjectParent.transform);
 
             spawnedObject.transform.localPosition = Vector3.zero;
 
-            var meshs = spawnedObject.GetComponentsInChildren<MeshRenderer>();
+            var meshRenderers = spawnedObject.GetComponentsInChildren<MeshRenderer>();
             boardItems[i] = spawnedObject.GetComponent<Board>();
 
             // Colour variants and particles start hidden; only the base mesh is shown in the shop.
@@ -98,13 +98,13 @@ public class BoardShop : MonoBehaviour
             }
 
 
-            meshRenderers.rendererToScale = meshs;
+            meshElement.rendererToScale = meshRenderers;
 
             focusController.focusPoints.Add(focusPoint);
 
             // The first mesh renderer found is used, so every board prefab needs at least one
             // MeshRenderer.
-            itemEffectors[i].SetBoardRenderer(meshs[0]);
+            itemEffectors[i].SetBoardRenderer(meshRenderers[0]);
             itemEffectors[i].SetLock(!savedBoardDatas[i].isBuy);
             itemEffectors[i].SetFocused(false);
             itemEffectors[i].SetAbilityDetail(savedBoardDatas[i]);
@@ -161,9 +161,9 @@ public class BoardShop : MonoBehaviour
 
         // For example 5 items of 240 with 20 + 20 padding and 10 spacing give 5 * 240 + 40 + 40 =
         // 1280.
-        float nextX = boardLength * itemRectWidth + (paddingLeft + paddingRight) + (space * (boardLength - 1));
+        float contentWidth = boardLength * itemRectWidth + (paddingLeft + paddingRight) + (space * (boardLength - 1));
 
-        ContentContainer.sizeDelta = new Vector2(nextX, ContentContainer.sizeDelta.y);
+        ContentContainer.sizeDelta = new Vector2(contentWidth, ContentContainer.sizeDelta.y);
     }
 
     public void SetCurrentIndex(int index)

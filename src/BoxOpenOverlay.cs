@@ -246,7 +246,7 @@ public class BoxOpenOverlay : ADBoxDisplay
         long currentTime = MiveVexUtil.ToJavascriptTicks(DateTime.UtcNow);
         // Both values are millisecond timestamps, so this difference is the remaining time in
         // milliseconds.
-        long timestamp = endTime - currentTime;
+        long remainTime = endTime - currentTime;
 
         long totalTime = 0;
         if (box.type == (int)AdBox.AdBoxType.Min5)
@@ -268,13 +268,13 @@ public class BoxOpenOverlay : ADBoxDisplay
 
         // percent rises from 0 toward 1 as the box nears its end, e.g. 60000 ms left of a 300000
         // ms box gives 1 - 0.2 = 0.8; it can exceed 1 once the end time has passed.
-        percent = 1 - ((float)timestamp / (float)totalTime);
+        percent = 1 - ((float)remainTime / (float)totalTime);
 
 
 
         // Only hours, minutes and seconds are printed, so a span of a day or more would drop the
         // days; the longest tier, 21600000 ms, is 6 hours and fits.
-        TimeSpan time = TimeSpan.FromMilliseconds(timestamp);
+        TimeSpan time = TimeSpan.FromMilliseconds(remainTime);
         return string.Format("{0:D2}:{1:D2}:{2:D2}",
                               time.Hours,
                               time.Minutes,
@@ -403,8 +403,7 @@ public class BoxOpenOverlay : ADBoxDisplay
             ItemEffector.SetBoardRenderer(rendererArray[0]);
             ItemEffector.SetLock(false);
 
-            string name = GameDataManager.Instance.boardArray[rInfo.boardIndex].name;
-            TitleText.text = name;
+            TitleText.text = GameDataManager.Instance.boardArray[rInfo.boardIndex].name;
 
 
 
@@ -511,9 +510,7 @@ public class BoxOpenOverlay : ADBoxDisplay
             case Progress.Progressing:
                 // Progressing and Completed read CurrentAdBox.type, so a current box must exist
                 // when switching to them.
-                var tier = GameDataManager.Instance.CurrentAdBox.type;
-
-                SetBoxName(tier);
+                SetBoxName(GameDataManager.Instance.CurrentAdBox.type);
 
                 this.ModelViewer.transform.localPosition = new Vector3(0, -115.0f, -450f);
                 ModelContainer.gameObject.SetActive(true);
@@ -532,9 +529,7 @@ public class BoxOpenOverlay : ADBoxDisplay
                 }
                 break;
             case Progress.Completed:
-                var tier2 = GameDataManager.Instance.CurrentAdBox.type;
-
-                SetBoxName(tier2);
+                SetBoxName(GameDataManager.Instance.CurrentAdBox.type);
 
                 this.ModelViewer.transform.localPosition = new Vector3(0, -150.0f, -450f);
                 ModelContainer.gameObject.SetActive(true);

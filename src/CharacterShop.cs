@@ -49,7 +49,7 @@ public class CharacterShop : MonoBehaviour
     }
 
     private UICharacterController[] uiCharacterItems;
-    private UIItemEffector[] rotators;
+    private UIItemEffector[] itemEffectors;
     private int characterLength = 0;
 
     private float itemRectWidth;
@@ -81,7 +81,7 @@ public class CharacterShop : MonoBehaviour
 
         characterLength = characterDatas.Length;
         uiCharacterItems = new UICharacterController[characterLength];
-        rotators = new UIItemEffector[characterLength];
+        itemEffectors = new UIItemEffector[characterLength];
 
         for (int i = 0; i < characterLength; i++)
         {
@@ -95,25 +95,25 @@ public class CharacterShop : MonoBehaviour
                 itemRectWidth = rect.rect.width;
             }
 
-            rotators[i] = item.GetComponent<UIItemEffector>();
-            spawnObjectParent = rotators[i].Rotator.gameObject;
+            itemEffectors[i] = item.GetComponent<UIItemEffector>();
+            spawnObjectParent = itemEffectors[i].Rotator.gameObject;
 
-            var meshRenderers = item.GetComponent<SimpleUI.ThreeD.CanvasMeshElement>();
+            var meshElement = item.GetComponent<SimpleUI.ThreeD.CanvasMeshElement>();
             var focusPoint = item.GetComponent<DynamicScrollPoint>();
 
-            var prefabs = Resources.Load(characterDatas[i].uiPrefabPath) as GameObject;
-            var spawnedObject = Instantiate(prefabs, spawnObjectParent.transform);
+            var prefab = Resources.Load(characterDatas[i].uiPrefabPath) as GameObject;
+            var spawnedObject = Instantiate(prefab, spawnObjectParent.transform);
 
-            var meshs = spawnedObject.GetComponentsInChildren<MeshRenderer>();
+            var meshRenderers = spawnedObject.GetComponentsInChildren<MeshRenderer>();
             uiCharacterItems[i] = spawnedObject.GetComponent<UICharacterController>();
 
-            meshRenderers.rendererToScale = meshs;
+            meshElement.rendererToScale = meshRenderers;
 
             focusController.focusPoints.Add(focusPoint);
 
             // The item effector is turned off for characters, so none of its focus or rotation
             // behaviour runs here.
-            rotators[i].enabled = false;
+            itemEffectors[i].enabled = false;
         }
 
         // This runs as a separate pass after all items are spawned, so each item's "MaxLv"
@@ -179,9 +179,9 @@ public class CharacterShop : MonoBehaviour
         int paddingRight = layout.padding.right;
         float space = layout.spacing;
 
-        float nextX = characterLength * itemRectWidth + (paddingLeft + paddingRight) + (space * (characterLength - 1));
+        float contentWidth = characterLength * itemRectWidth + (paddingLeft + paddingRight) + (space * (characterLength - 1));
 
-        ContentContainer.sizeDelta = new Vector2(nextX, ContentContainer.sizeDelta.y);
+        ContentContainer.sizeDelta = new Vector2(contentWidth, ContentContainer.sizeDelta.y);
     }
 
     public void SetCurrentIndex(int index)
@@ -223,7 +223,7 @@ public class CharacterShop : MonoBehaviour
     {
         // Inactive children are included, so "MaxLv" objects that are already hidden can still be
         // switched on.
-        var maxAnims = rotators[index].GetComponentsInChildren<Animator>(true).Where(obj => obj.name == "MaxLv");
+        var maxAnims = itemEffectors[index].GetComponentsInChildren<Animator>(true).Where(obj => obj.name == "MaxLv");
 
         // Only exact max level shows the max effect. Every other level, including max - 1, hides
         // it.
@@ -269,9 +269,9 @@ public class CharacterShop : MonoBehaviour
             // Gauge segments up to the current level are filled white, the next one is tinted with
             // the upgrade colour, and the rest are transparent. At Max, every segment uses the max
             // colour.
-            foreach (Transform b in levelGuageParent)
+            foreach (Transform segment in levelGuageParent)
             {
-                var guageImg = b.GetComponent<Image>();
+                var guageImg = segment.GetComponent<Image>();
                 if (levelState == CharacterLevelState.Max)
                 {
                     guageImg.color = levelUpColorMax.GetAlphaColor(1.0f);
@@ -360,9 +360,9 @@ public class CharacterShop : MonoBehaviour
             levelupBtn.gameObject.SetActive(false);
 
             int i = 0;
-            foreach (Transform b in levelGuageParent)
+            foreach (Transform segment in levelGuageParent)
             {
-                var guageImg = b.GetComponent<Image>();
+                var guageImg = segment.GetComponent<Image>();
                 if (i == 0)
                 {
                     guageImg.color = levelUpColorNormal.GetAlphaColor(1.0f);

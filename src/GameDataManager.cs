@@ -313,7 +313,7 @@ public class GameDataManager : MoreMountains.Tools.Singleton<GameDataManager>, D
         {
             if (result == UnityEngine.Advertisements.ShowResult.Finished)
             {
-                DoubleWithNoAdd(successCallback);
+                DoubleWithNoAd(successCallback);
             }
             else
             {
@@ -325,7 +325,7 @@ public class GameDataManager : MoreMountains.Tools.Singleton<GameDataManager>, D
     /// <summary>
     /// The double-coin pack's bonus, the same as a finished ad's.
     /// </summary>
-    public void DoubleWithNoAdd(Action successCallback)
+    public void DoubleWithNoAd(Action successCallback)
     {
         totalCoin += ingameTotalCoin + missionCompleteCoinReward;
         ingameTotalCoin += ingameTotalCoin + missionCompleteCoinReward;
@@ -473,9 +473,9 @@ public class GameDataManager : MoreMountains.Tools.Singleton<GameDataManager>, D
     /// <summary>
     /// The saved mission of a slot, or null when the slot is empty.
     /// </summary>
-    public SnowRunAchievement GetSelectedMission(int v)
+    public SnowRunAchievement GetSelectedMission(int index)
     {
-        string saveAchievement = PlayerPrefs.GetString(SELECTED_MISSION_KEY + (v + 1), "");
+        string saveAchievement = PlayerPrefs.GetString(SELECTED_MISSION_KEY + (index + 1), "");
         return saveAchievement.Equals("") ? null : JsonUtility.FromJson<SnowRunAchievement>(saveAchievement);
     }
 

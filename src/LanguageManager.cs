@@ -313,16 +313,16 @@ public class LanguageManager : Singleton<LanguageManager>
     /// </summary>
     public static string GetCountryCode()
     {
-        string key;
+        string systemCountryCode;
         var countryCode = PlayerPrefs.GetString(deviceSavedCountryCodeKey, "");
         // An empty saved value counts as never chosen, so saving an empty code is redone from the
         // system language on the next call.
         if (countryCode == "")
         {
-            if(GlobalProperties.COUTRY_CODES.TryGetValue(Application.systemLanguage, out key))
+            if(GlobalProperties.COUTRY_CODES.TryGetValue(Application.systemLanguage, out systemCountryCode))
             {
-                PlayerPrefs.SetString(deviceSavedCountryCodeKey, key);
-                return key;
+                PlayerPrefs.SetString(deviceSavedCountryCodeKey, systemCountryCode);
+                return systemCountryCode;
             }
             else
             {
@@ -411,7 +411,7 @@ public class LanguageManager : Singleton<LanguageManager>
     private void InitLanguageStrings(string json)
     {
         var jsonData = GSJson.From(json);
-        Dictionary<string, object> tmpLanguages = (Dictionary<string, object>)jsonData;
+        Dictionary<string, object> textTable = (Dictionary<string, object>)jsonData;
         // Replaces the whole table, so keys from a previous load do not survive.
         AllLanguageDict = new Dictionary<string, Dictionary<string, string>>();
         var dicKR = new Dictionary<string, string>();
@@ -420,16 +420,16 @@ public class LanguageManager : Singleton<LanguageManager>
         var dicTW = new Dictionary<string, string>();
         var dicEN = new Dictionary<string, string>();
 
-        foreach (var tmpLanguage in tmpLanguages)
+        foreach (var textEntry in textTable)
         {
             // The record id sits among the text keys and is not a text entry.
-            if (tmpLanguage.Key.Equals("_id"))
+            if (textEntry.Key.Equals("_id"))
                 continue;
-            dicKR.Add(tmpLanguage.Key, (string)((Dictionary<string, object>)tmpLanguage.Value)["KR"]);
-            dicJP.Add(tmpLanguage.Key, (string)((Dictionary<string, object>)tmpLanguage.Value)["JP"]);
-            dicCN.Add(tmpLanguage.Key, (string)((Dictionary<string, object>)tmpLanguage.Value)["CN"]);
-            dicTW.Add(tmpLanguage.Key, (string)((Dictionary<string, object>)tmpLanguage.Value)["TW"]);
-            dicEN.Add(tmpLanguage.Key, (string)((Dictionary<string, object>)tmpLanguage.Value)["EN"]);
+            dicKR.Add(textEntry.Key, (string)((Dictionary<string, object>)textEntry.Value)["KR"]);
+            dicJP.Add(textEntry.Key, (string)((Dictionary<string, object>)textEntry.Value)["JP"]);
+            dicCN.Add(textEntry.Key, (string)((Dictionary<string, object>)textEntry.Value)["CN"]);
+            dicTW.Add(textEntry.Key, (string)((Dictionary<string, object>)textEntry.Value)["TW"]);
+            dicEN.Add(textEntry.Key, (string)((Dictionary<string, object>)textEntry.Value)["EN"]);
         }
         AllLanguageDict.Add("KR", dicKR);
         AllLanguageDict.Add("JP", dicJP);
@@ -444,9 +444,9 @@ public class LanguageManager : Singleton<LanguageManager>
     /// </summary>
     private static void LanguageChangeHasOccurred()
     {
-        foreach (LocalizedText LocalizedTextObject in Object.FindObjectsOfType<LocalizedText>())
+        foreach (LocalizedText localizedText in Object.FindObjectsOfType<LocalizedText>())
         {
-            LocalizedTextObject.RefreshByCurrentCountryCode();
+            localizedText.RefreshByCurrentCountryCode();
         }
         if (LanguageChanged != null)
         {

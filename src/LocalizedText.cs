@@ -97,9 +97,7 @@ public class LocalizedText : MonoBehaviour
         {
             for (int i = 0; i < this.elements.Length; i++)
             {
-                TextElement textElement = this.elements[i];
-
-                string key = textElement.key;
+                string key = this.elements[i].key;
                 string value = "";
 
                 // A missing key leaves value null, which clears the text.

@@ -15,8 +15,6 @@ public class TopStatus : MonoBehaviour
     /// </summary>
     public void UpdateUI()
     {
-        int c = GameDataManager.Instance.totalCoin;
-        
-        CoinText.text = c.ToString();
+        CoinText.text = GameDataManager.Instance.totalCoin.ToString();
     }
 }

@@ -17,7 +17,7 @@ namespace MiveVex
         public const string AdKeyAdBalloon = "skipMission";
         public const string AdKeyTimeReward = "timeReward";
         public const string AdKeyRevive = "revive";
-        public const string AdFreePlay = "freePlay";
+        public const string AdKeyFreePlay = "freePlay";
         public const string AdKeyReviveWall = "reviveWall";
         public const string AdKeySkipMissionWall = "skipMissionWall";
 
@@ -49,8 +49,7 @@ namespace MiveVex
         private RewardBasedVideoAd AdmobRewardBasedVideo;
 
         /// <summary>
-        /// Not read by the shown code; IsAdballoonReady takes its interval from GlobalProperties
-        /// instead.
+        /// Not read; IsAdballoonReady takes its interval from GlobalProperties instead.
         /// </summary>
         private const float AdballoonIntervalMilliseconds = 60000f;
 
@@ -58,7 +57,7 @@ namespace MiveVex
         /// Maps a logical ad key to the AdMob unit for the running platform. Returns null for an
         /// unknown key or any platform other than iOS, the macOS editor or Android.
         /// </summary>
-        private string GetAdKeyByPlatform(string key)
+        private string GetAdUnitIdByPlatform(string key)
         {
             // The macOS editor is treated as iOS so editor runs use the iOS IDs.
             if (Application.platform == RuntimePlatform.IPhonePlayer ||
@@ -68,7 +67,7 @@ namespace MiveVex
                 if (key == AdKeyAdBalloon) return iosSkipMission;
                 if (key == AdKeyTimeReward) return iosTimeReward;
                 if (key == AdKeyRevive) return iosRevivePlay;
-                if (key == AdFreePlay) return iosFreePlay;
+                if (key == AdKeyFreePlay) return iosFreePlay;
                 if (key == AdKeyReviveWall) return iosReviveWall;
                 if (key == AdKeySkipMissionWall) return iosSkipMissionWall;
                 return null;
@@ -79,7 +78,7 @@ namespace MiveVex
                 if (key == AdKeyAdBalloon) return androidSkipMission;
                 if (key == AdKeyTimeReward) return androidTimeReward;
                 if (key == AdKeyRevive) return androidRevivePlay;
-                if (key == AdFreePlay) return androidFreePlay;
+                if (key == AdKeyFreePlay) return androidFreePlay;
                 if (key == AdKeyReviveWall) return androidReviveWall;
                 if (key == AdKeySkipMissionWall) return androidSkipMissionWall;
                 return null;
@@ -177,7 +176,7 @@ namespace MiveVex
         public void LoadAdmobRewardedAds()
         {
             // Every rewarded AdMob request uses the revive unit, whatever key the caller shows.
-            string adIdRewardedVideo = GetAdKeyByPlatform(AdKeyRevive);
+            string adIdRewardedVideo = GetAdUnitIdByPlatform(AdKeyRevive);
 
             if (AdmobRewardBasedVideo == null) return;
             AdRequest request = new AdRequest.Builder().Build();
@@ -555,7 +554,7 @@ namespace MiveVex
 
             if (AdmobRewardBasedVideo == null) AdmobRewardBasedVideo = RewardBasedVideoAd.Instance;
 
-            string rewardedAdId = GetAdKeyByPlatform(AdKeyRevive);
+            string rewardedAdId = GetAdUnitIdByPlatform(AdKeyRevive);
             if (rewardedAdId == null)
             {
                 Debug.Log($"Ads Key Not Exist!");

@@ -57,16 +57,16 @@ namespace MiveVex
         int GetHighDistance();
         void SetHighDistance(int distance);
         /// <summary>
-        /// Unlike DoubleWithNoAdd, this also takes a failure callback, so callers must handle the
+        /// Unlike DoubleWithNoAd, this also takes a failure callback, so callers must handle the
         /// ad not completing.
         /// </summary>
-        void DoubleWithAd(Action p, Action failCallback);
-        void DoubleWithNoAdd(Action p);
+        void DoubleWithAd(Action successCallback, Action failCallback);
+        void DoubleWithNoAd(Action successCallback);
         void SaveAllSelectedMission();
         void AddImageCollectReward(int chapterID, GalleryImage parentImage);
         void AddCoinByTest(int coinMount);
         void ReviveByJewel(int currentReviveJewel);
-        SnowRunAchievement GetSelectedMission(int v);
+        SnowRunAchievement GetSelectedMission(int index);
         bool IsBuyMissionPackage();
         void SetSelectedMission(int index, SnowRunAchievement snowRunAchievement);
         void UpdateScore(int currentPositionZ);

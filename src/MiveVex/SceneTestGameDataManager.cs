@@ -253,7 +253,7 @@ namespace MiveVex
         {
             // Silver is worth 5 times the multiplier and gold 10 times. With a multiplier of 1
             // they give 5 and 10.
-            int totalAmount = (int)_silverCoinPrice * coinMultiplier;
+            int totalAmount = _silverCoinPrice * coinMultiplier;
             int beforeValue = ingameTotalCoin;
             totalCoin += totalAmount;
             ingameTotalCoin += totalAmount;
@@ -267,7 +267,7 @@ namespace MiveVex
 
         public int ObtainGoldCoin()
         {
-            int totalAmount = (int)_goldCoinPrice * coinMultiplier;
+            int totalAmount = _goldCoinPrice * coinMultiplier;
             int beforeValue = ingameTotalCoin;
             totalCoin += totalAmount;
             ingameTotalCoin += totalAmount;
@@ -316,7 +316,7 @@ namespace MiveVex
             });
         }
 
-        public void DoubleWithNoAdd(Action successCallback)
+        public void DoubleWithNoAd(Action successCallback)
         {
             // This grants the same bonus as a finished ad, without showing one.
             totalCoin += ingameTotalCoin + missionCompleteCoinReward;
@@ -627,9 +627,9 @@ namespace MiveVex
 
             if (jsonData.Equals(""))
             {
-                TextAsset csv = Resources.Load("JSON/Board") as TextAsset;
+                TextAsset textAsset = Resources.Load("JSON/Board") as TextAsset;
                 // With no save yet, the bundled JSON asset supplies the defaults.
-                boardArray = JsonReader.Deserialize<BoardData[]>(csv.ToString());
+                boardArray = JsonReader.Deserialize<BoardData[]>(textAsset.ToString());
             }
             else
             {
@@ -638,8 +638,8 @@ namespace MiveVex
 
                 if(boardArray == null)
                 {
-                    TextAsset csv = Resources.Load("JSON/Board") as TextAsset;
-                    boardArray = JsonReader.Deserialize<BoardData[]>(csv.ToString());
+                    TextAsset textAsset = Resources.Load("JSON/Board") as TextAsset;
+                    boardArray = JsonReader.Deserialize<BoardData[]>(textAsset.ToString());
                 }
             }
             return boardArray;
@@ -700,8 +700,8 @@ namespace MiveVex
 
             if (jsonData.Equals(""))
             {
-                TextAsset csv = Resources.Load("JSON/Character") as TextAsset;
-                characterArray = JsonReader.Deserialize<CharacterData[]>(csv.ToString());
+                TextAsset textAsset = Resources.Load("JSON/Character") as TextAsset;
+                characterArray = JsonReader.Deserialize<CharacterData[]>(textAsset.ToString());
             }
             else
             {
@@ -709,8 +709,8 @@ namespace MiveVex
 
                 if(characterArray == null)
                 {
-                    TextAsset csv = Resources.Load("JSON/Character") as TextAsset;
-                    characterArray = JsonReader.Deserialize<CharacterData[]>(csv.ToString());
+                    TextAsset textAsset = Resources.Load("JSON/Character") as TextAsset;
+                    characterArray = JsonReader.Deserialize<CharacterData[]>(textAsset.ToString());
                 }
             }
             return characterArray;
@@ -772,14 +772,14 @@ namespace MiveVex
 
             if (jsonData.Equals(""))
             {
-                TextAsset csv = Resources.Load("JSON/Gallery") as TextAsset;
-                chapterData = JsonReader.Deserialize<ChapterData>(csv.ToString());
+                TextAsset textAsset = Resources.Load("JSON/Gallery") as TextAsset;
+                chapterData = JsonReader.Deserialize<ChapterData>(textAsset.ToString());
             }
             else
             {
                 chapterData = JsonReader.Deserialize<ChapterData>(jsonData);
-                TextAsset csv = Resources.Load("JSON/Gallery") as TextAsset;
-                ChapterData loadChapterData = JsonReader.Deserialize<ChapterData>(csv.ToString());
+                TextAsset textAsset = Resources.Load("JSON/Gallery") as TextAsset;
+                ChapterData loadChapterData = JsonReader.Deserialize<ChapterData>(textAsset.ToString());
 
                 // Saved gallery progress is replaced by the bundled asset when the saved data is
                 // missing, has no chapter list, or carries a different version. A version bump in
@@ -853,22 +853,22 @@ namespace MiveVex
                 //전부 다 획득했을 시 아무 조각이나 하나 내보낸다
 
 
-                int randomPieceImageIndex = UnityEngine.Random.Range(0, chapterData.GetChapterByID(userData.selectChapterID).galleryImageList.Count);
+                int randomImageIndex = UnityEngine.Random.Range(0, chapterData.GetChapterByID(userData.selectChapterID).galleryImageList.Count);
                 // Random.Range with ints excludes the upper bound, so this picks a piece index
                 // from 0 to 7. Every image in the chapter must have at least 8 pieces.
-                int randomImageIndex = UnityEngine.Random.Range(0, 8);
+                int randomPieceIndex = UnityEngine.Random.Range(0, 8);
 
-                chapterData.GetChapterByID(userData.selectChapterID).galleryImageList[randomPieceImageIndex].pieceList[randomImageIndex].parentImage = chapterData.GetChapterByID(userData.selectChapterID).galleryImageList[randomPieceImageIndex];
-                return chapterData.GetChapterByID(userData.selectChapterID).galleryImageList[randomPieceImageIndex].pieceList[randomImageIndex];
+                chapterData.GetChapterByID(userData.selectChapterID).galleryImageList[randomImageIndex].pieceList[randomPieceIndex].parentImage = chapterData.GetChapterByID(userData.selectChapterID).galleryImageList[randomImageIndex];
+                return chapterData.GetChapterByID(userData.selectChapterID).galleryImageList[randomImageIndex].pieceList[randomPieceIndex];
             }
 
-            int imageIndexAA = UnityEngine.Random.Range(0, galleryImages.Count);
+            int imageIndex = UnityEngine.Random.Range(0, galleryImages.Count);
 
-            GalleryImage gallImage = galleryImages[imageIndexAA];
-            List<GalleryImagePiece> giList = gallImage.pieceList;
+            GalleryImage gallImage = galleryImages[imageIndex];
+            List<GalleryImagePiece> pieceList = gallImage.pieceList;
 
             List<GalleryImagePiece> notCollectedList = new List<GalleryImagePiece>();
-            foreach (GalleryImagePiece gp in giList)
+            foreach (GalleryImagePiece gp in pieceList)
             {
                 if (!gp.isCollected)
                 {
@@ -876,12 +876,12 @@ namespace MiveVex
                 }
             }
 
-            int pieceIndexAA = UnityEngine.Random.Range(0, notCollectedList.Count);
+            int pieceIndex = UnityEngine.Random.Range(0, notCollectedList.Count);
 
             // The chosen piece is marked collected here, before the caller records it.
-            notCollectedList[pieceIndexAA].parentImage = gallImage;
-            notCollectedList[pieceIndexAA].isCollected = true;
-            return notCollectedList[pieceIndexAA];
+            notCollectedList[pieceIndex].parentImage = gallImage;
+            notCollectedList[pieceIndex].isCollected = true;
+            return notCollectedList[pieceIndex];
         }
 
         /// <summary>

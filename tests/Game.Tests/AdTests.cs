@@ -123,7 +123,7 @@ namespace Game.Tests
             Assert.Equal(2, LoadingSceneManager.LoadingChapter.chapterID);
             Assert.False(Data.userData.isPlayingPurchasedChapter);
             Assert.False(Data.chapterData.GetChapterByID(2).isPurchased);
-            Assert.Equal(1, PlayerPrefs.GetInt(AdManager.AdFreePlay));
+            Assert.Equal(1, PlayerPrefs.GetInt(AdManager.AdKeyFreePlay));
         }
 
         [Fact]
@@ -137,15 +137,15 @@ namespace Game.Tests
             {
                 // Android: Audience Network first, for rewarded and interstitial ads
                 Player player = Boot();
-                AdManager.Instance.ShowRewardedAds(AdManager.AdFreePlay, results.Add);
+                AdManager.Instance.ShowRewardedAds(AdManager.AdKeyFreePlay, results.Add);
                 AdManager.Instance.ShowInterstitialAds(AdManager.AdKeySkipMissionWall, results.Add);
                 player.Wait(0.1f);
 
                 // iOS: Unity Ads first; while its ad is on screen, AdMob
                 Application.platform = RuntimePlatform.IPhonePlayer;
                 player = Play.Boot(keepPrefs: true);
-                AdManager.Instance.ShowRewardedAds(AdManager.AdFreePlay, results.Add);
-                AdManager.Instance.ShowRewardedAds(AdManager.AdFreePlay, results.Add);
+                AdManager.Instance.ShowRewardedAds(AdManager.AdKeyFreePlay, results.Add);
+                AdManager.Instance.ShowRewardedAds(AdManager.AdKeyFreePlay, results.Add);
                 player.Wait(0.1f);
             }
             finally
@@ -158,7 +158,7 @@ namespace Game.Tests
                 Assert.Contains("ads_" + network, log.ToString());
             }
             Assert.Equal(Enumerable.Repeat(ShowResult.Finished, 4), results.Take(4));
-            Assert.Equal(3, PlayerPrefs.GetInt(AdManager.AdFreePlay));
+            Assert.Equal(3, PlayerPrefs.GetInt(AdManager.AdKeyFreePlay));
             Assert.Equal(1, PlayerPrefs.GetInt(AdManager.AdKeySkipMissionWall));
         }
 

@@ -143,12 +143,12 @@ namespace MiveVex.UI
                     DoubleRewardBtn.gameObject.SetActive (false);
                     GotoDoubleCoinPackBtn.gameObject.SetActive (false);
 
-                    // Captured before DoubleWithNoAdd runs, so it holds the pre-doubling total
+                    // Captured before DoubleWithNoAd runs, so it holds the pre-doubling total
                     // (coins plus mission reward) used as the animation start.
                     int currentIngameTotalCoin = dataManager.ingameTotalCoin + dataManager.missionCompleteCoinReward;
-                    dataManager.DoubleWithNoAdd (() => {
+                    dataManager.DoubleWithNoAd (() => {
                         // Animates from the pre-doubling total to the new ingameTotalCoin; this
-                        // assumes DoubleWithNoAdd has already raised ingameTotalCoin before the
+                        // assumes DoubleWithNoAd has already raised ingameTotalCoin before the
                         // callback runs.
                         Timing.RunCoroutine (TextAddAnimation (ObtainCoins, currentIngameTotalCoin, dataManager.ingameTotalCoin), Segment.RealtimeUpdate);
 
