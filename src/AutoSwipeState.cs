@@ -7,7 +7,7 @@ using MoreMountains.InfiniteRunnerEngine;
 public class AutoSwipeState : TouchState
 {  
     protected bool moveToRight;
-    protected float scrollStartOffSet;
+    protected float scrollOffset;
 
     protected int startIdx;
     protected int targetIdx;
@@ -31,15 +31,15 @@ public class AutoSwipeState : TouchState
     public override void StateBegin()
     {
         moveToRight = controller.IsSwipeToRightFromPrev();
-        scrollStartOffSet = controller.GetScrollOffset(moveToRight);
+        scrollOffset = controller.GetScrollOffset(moveToRight);
 
-        if(IsRevert(scrollStartOffSet))
+        if(IsRevert(scrollOffset))
         {
             //드래그로 인해 스냅 이동해야 하는 거리가 짧은경우 되돌리기.
             moveToRight = !moveToRight;
             // Reversing direction turns the offset into distance already covered from the other
             // side; 0.03 becomes 0.97.
-            scrollStartOffSet = 1-scrollStartOffSet;
+            scrollOffset = 1-scrollOffset;
         }
 
         startIdx = controller.GetSwipeStartIdx(moveToRight);
@@ -62,7 +62,7 @@ public class AutoSwipeState : TouchState
     public override void StateUpdate(bool isTouchDown, float axisDelta)
     {
         // At 0.99 or above the snap completes at once rather than creeping toward 1.
-        if (elapsedTime >= swipeTime || scrollStartOffSet >= 0.99f)
+        if (elapsedTime >= swipeTime || scrollOffset >= 0.99f)
         {
             controller.SetSnapValue(startIdx, targetIdx, 1f, moveToRight);
             controller.ChangeState(controller.IDLE);
@@ -71,13 +71,13 @@ public class AutoSwipeState : TouchState
         {
             // The start value is fed back into Lerp each frame, so the ease speeds up near the end
             // and reaches 1 by swipeTime.
-            scrollStartOffSet = Mathf.Lerp(scrollStartOffSet, 1, elapsedTime / swipeTime);
+            scrollOffset = Mathf.Lerp(scrollOffset, 1, elapsedTime / swipeTime);
 
-            controller.SetSnapValue(startIdx, targetIdx, scrollStartOffSet, moveToRight);
+            controller.SetSnapValue(startIdx, targetIdx, scrollOffset, moveToRight);
 
             // The title and dot indicator switch once, when the offset passes TitleSnapOffset, not
             // at the end of the swipe.
-            if (!titleSnapped && scrollStartOffSet >= controller.TitleSnapOffset)
+            if (!titleSnapped && scrollOffset >= controller.TitleSnapOffset)
             {
                 controller.SnapTitleAndIndicator(targetIdx, moveToRight);
                 titleSnapped = true;

@@ -14,7 +14,7 @@ public class ForceSwipeState : AutoSwipeState
     public override void StateBegin()
     {
         moveToRight = false;
-        scrollStartOffSet = 0f;
+        scrollOffset = 0f;
 
         startIdx = 1;
         targetIdx = 0;

@@ -108,8 +108,7 @@ public class ImagePopup : MonoBehaviour {
     /// </summary>
     IEnumerator<float> printRemainTime() {
         while(true) {
-            var remainTime = MiveVexUtil.GetRemainTimeString(_promotionEndDate);
-            TimeText.text = remainTime;
+            TimeText.text = MiveVexUtil.GetRemainTimeString(_promotionEndDate);
             yield return MovementEffects.Timing.WaitForSeconds(1);
         }
     }

@@ -40,7 +40,7 @@ public class MainBoardBtn : MonoBehaviour
 
     private void ChangeBoardData(BoardData bd)
     {
-        GameObject obj = null;
+        GameObject boardModel = null;
         // Old models are removed before the new one is added so only one board stays in the
         // container.
         foreach (Transform child in ModelContainer)
@@ -48,14 +48,14 @@ public class MainBoardBtn : MonoBehaviour
             Destroy(child.gameObject);
         }
 
-        obj = Instantiate(BoardsOverlay.GetBoardObject(bd.index).gameObject, ModelContainer);
+        boardModel = Instantiate(BoardsOverlay.GetBoardObject(bd.index).gameObject, ModelContainer);
 
         // Fixed pose and centered position so every board is shown at the same angle.
-        obj.transform.localEulerAngles = new Vector3(330f, 270f, 80f);
-        obj.transform.localPosition = new Vector3(0f, 0f, 0f);
+        boardModel.transform.localEulerAngles = new Vector3(330f, 270f, 80f);
+        boardModel.transform.localPosition = new Vector3(0f, 0f, 0f);
 
-        MeshRenderer[] meshRenderers = obj.GetComponentsInChildren<MeshRenderer>();
-        ItemEffector.Rotator = obj.transform;
+        MeshRenderer[] meshRenderers = boardModel.GetComponentsInChildren<MeshRenderer>();
+        ItemEffector.Rotator = boardModel.transform;
         // Assumes the board prefab has at least one MeshRenderer; the first is used for the
         // effect.
         ItemEffector.SetBoardRenderer(meshRenderers[0]);

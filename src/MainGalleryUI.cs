@@ -134,18 +134,18 @@ public class MainGalleryUI : MonoBehaviour
                     {
                         GameDataManager.Instance.AddImageCollectReward(chapterIndex, parentImage);
 
-                        bool newPictureFLag = false;
+                        bool hasNewPicture = false;
                         // The new-picture badge stays on while any other picture in the chapter is
                         // complete and still unrewarded.
                         foreach (GalleryImage image in chapter.galleryImageList)
                         {
                             if (image.IsComplete() == true && image.isRewardGot == false)
                             {
-                                newPictureFLag = true;
+                                hasNewPicture = true;
                             }
                         }
 
-                        if (newPictureFLag)
+                        if (hasNewPicture)
                         {
                             // StageObjects is indexed by chapterID, so each chapter ID must be a
                             // valid index into that array.

@@ -91,15 +91,15 @@ public class MainUIController : Singleton<MainUIController>
     {
         base.Awake();
         uiTransition = GetComponent<MainUITransition>();
-        var gameData = GameDataManager.Instance.chapterData;
+        var chapterData = GameDataManager.Instance.chapterData;
         // Without chapter data the controller removes itself. Start repeats the check, because it
         // can still run on the same frame after Destroy(this).
-        if (gameData == null)
+        if (chapterData == null)
         {
             Destroy(this);
             return;
         }
-        serverChapterList = gameData.chapterList;
+        serverChapterList = chapterData.chapterList;
         localStagePrefabs = stageAsset.stages;
         stageLength = serverChapterList.Count;
         StageObjects = new StageObject[stageLength];
@@ -128,9 +128,9 @@ public class MainUIController : Singleton<MainUIController>
             chapterNavBtn.GetComponent<NavBtn>().SetChapterData(serverChapterList[i]);
             
             // 서버 챕터 리스트대로 스테이지 프리팹을 배치
-            Chapter cSubData = serverChapterList[i];
-            var stageModelPrefab = Instantiate(localStagePrefabs[i].modelPrefab);
-            var stageModelTrans = stageModelPrefab.transform;
+            Chapter chapter = serverChapterList[i];
+            var stageModel = Instantiate(localStagePrefabs[i].modelPrefab);
+            var stageModelTrans = stageModel.transform;
             stageModelTrans.SetParent(spawnContainer);
             // Both branches are identical. Every model starts turned to -twistY at the lowered
             // baseY, and SetIndex in Start raises and turns the selected one.
@@ -149,9 +149,9 @@ public class MainUIController : Singleton<MainUIController>
             // scroll maths assumes.
             originPos.z += spawnSpaceZ;
 
-            var objectScript = stageModelPrefab.GetComponent<StageObject>();
-            StageObjects[i] = objectScript;
-            var fogArray    = objectScript.GetFogMaterials();
+            var stageObject = stageModel.GetComponent<StageObject>();
+            StageObjects[i] = stageObject;
+            var fogArray    = stageObject.GetFogMaterials();
             for (int j = 0; j < fogArray.Length; j++)
             {
                 fogMaterials.Add(fogArray[j]);
@@ -159,28 +159,28 @@ public class MainUIController : Singleton<MainUIController>
 
             // Lock state comes from purchase first; otherwise a chapter is unlocked only when the
             // chapter returned for its previous ID is cleared.
-            if (cSubData.isPurchased)
+            if (chapter.isPurchased)
             {
                 // 현재 Shop에서의 기준이 스테이지가 해금이 되었을 때 isPurchased가 true로 설정함
-                objectScript.SetPurchased(StageObject.State.PURCHASED);
+                stageObject.SetPurchased(StageObject.State.PURCHASED);
             }
             else
             {
-                if (GameDataManager.Instance.chapterData.GetChapterByID(cSubData.GetPrevChapterID()).IsClear())
+                if (GameDataManager.Instance.chapterData.GetChapterByID(chapter.GetPrevChapterID()).IsClear())
                 {
-                    objectScript.SetPurchased(StageObject.State.UNLOCKED);
+                    stageObject.SetPurchased(StageObject.State.UNLOCKED);
                 }
                 else
                 {
-                    objectScript.SetPurchased(StageObject.State.LOCKED);
+                    stageObject.SetPurchased(StageObject.State.LOCKED);
                 }
             }
 
             modelTransforms[i] = stageModelTrans;
             // A stored value of 0 for the new-artifact key means no new-artifact marker is shown.
-            var currentArtifactIndex = PlayerPrefs.GetInt(GameDataManager.Instance.NEW_ARTIFACT(cSubData.chapterID), 0);
+            var newArtifactFlag = PlayerPrefs.GetInt(GameDataManager.Instance.NEW_ARTIFACT(chapter.chapterID), 0);
             if(serverChapterList[i].galleryImageList!=null)
-                StageObjects[i].SetChapterProgress(serverChapterList[i],serverChapterList[i].highDistance,serverChapterList[i].goalDistance,currentArtifactIndex == 0 ? false : true);
+                StageObjects[i].SetChapterProgress(serverChapterList[i],serverChapterList[i].highDistance,serverChapterList[i].goalDistance,newArtifactFlag == 0 ? false : true);
         }
 
         // A per-instance copy of the background material, so the colour changes below do not alter
@@ -202,7 +202,7 @@ public class MainUIController : Singleton<MainUIController>
         // IDLE is entered once, with currState still null, so no StateEnd runs.
         ChangeState(IDLE);
         
-        NavBtn.GetComponentInChildren<TextMeshProUGUI>().text = string.Format("{0:n0}%", gameData.GetTotalCompleteProgressPercent());
+        NavBtn.GetComponentInChildren<TextMeshProUGUI>().text = string.Format("{0:n0}%", chapterData.GetTotalCompleteProgressPercent());
         NavBtn.onClick.AddListener(OnClickNavBtn);
         NavOffBtn.onClick.AddListener(OnClickNavBtn);
         
@@ -352,22 +352,22 @@ public class MainUIController : Singleton<MainUIController>
         }
     }
     
-    private void CoNavMove(bool flag)
+    private void CoNavMove(bool open)
     {
         IsOnMoving = true;
-        if (flag)
+        if (open)
         {
             // The panel slides by 45% of its width, to the left to open and back by the same
             // amount to close, relative to its position at the moment of the call.
             float endPos = NavPanel.anchoredPosition.x - (NavPanel.rect.width * 0.45f);
             // IsNavOn changes only when the tween completes. The icon turns 180 degrees at the
             // same point so it matches the new state.
-            LeanTween.moveX(NavPanel,endPos,navDuration).setEaseOutBack().setIgnoreTimeScale(true).setOnComplete(()=>{IsNavOn = flag; IsOnMoving = false; NavIcon.rectTransform.Rotate(Vector3.forward, 180f);});
+            LeanTween.moveX(NavPanel,endPos,navDuration).setEaseOutBack().setIgnoreTimeScale(true).setOnComplete(()=>{IsNavOn = open; IsOnMoving = false; NavIcon.rectTransform.Rotate(Vector3.forward, 180f);});
         }
         else
         {
             float endPos = NavPanel.anchoredPosition.x + (NavPanel.rect.width * 0.45f);
-            LeanTween.moveX(NavPanel,endPos,navDuration).setEaseOutBack().setIgnoreTimeScale(true).setOnComplete(()=>{IsNavOn = flag; IsOnMoving = false; ; NavIcon.rectTransform.Rotate(Vector3.forward, -180f);});
+            LeanTween.moveX(NavPanel,endPos,navDuration).setEaseOutBack().setIgnoreTimeScale(true).setOnComplete(()=>{IsNavOn = open; IsOnMoving = false; NavIcon.rectTransform.Rotate(Vector3.forward, -180f);});
         }
     }
     
@@ -417,8 +417,8 @@ public class MainUIController : Singleton<MainUIController>
                         Application.OpenURL("http://play.google.com/store/apps/details?id={0}".Replace("{0}", "YOUR_ANDROID_PACKAGE_NAME"));
                     }
                 })));
-            // Presumably records that the review prompt was shown, so HaveToOpenReviewPopup does
-            // not open it again.
+            // Records that the review prompt was shown, so HaveToOpenReviewPopup does not open it
+            // again.
             GameDataManager.Instance.SetFirstCompleteChapter1(2);
         }
         
@@ -847,17 +847,13 @@ public class MainUIController : Singleton<MainUIController>
     {
         if (isRightFocus)
         {
-            var topangle = new Vector3(0, Mathf.Lerp(-twistY, 0, offset), 0);
-            up.localEulerAngles = topangle;
-            var bottomAngle = new Vector3(0, Mathf.Lerp(0, twistY, offset), 0);
-            down.localEulerAngles = bottomAngle;
+            up.localEulerAngles = new Vector3(0, Mathf.Lerp(-twistY, 0, offset), 0);
+            down.localEulerAngles = new Vector3(0, Mathf.Lerp(0, twistY, offset), 0);
         }
         else
         {
-            var topangle = new Vector3(0, Mathf.Lerp(twistY, 0, offset), 0);
-            up.localEulerAngles = topangle;
-            var bottomAngle = new Vector3(0, Mathf.Lerp(0, -twistY, offset), 0);
-            down.localEulerAngles = bottomAngle;
+            up.localEulerAngles = new Vector3(0, Mathf.Lerp(twistY, 0, offset), 0);
+            down.localEulerAngles = new Vector3(0, Mathf.Lerp(0, -twistY, offset), 0);
         }
     }
     
@@ -870,10 +866,8 @@ public class MainUIController : Singleton<MainUIController>
         var upPos = up.localPosition;
         var downPos = down.localPosition;
             
-        Vector3 upOffsetY = new Vector3(upPos.x, Mathf.Lerp(baseY, baseY + risingY, offset), upPos.z);
-        up.localPosition = upOffsetY;
-        Vector3 downOffsetY = new Vector3(downPos.x, Mathf.Lerp(baseY + risingY, baseY, offset), downPos.z);
-        down.localPosition = downOffsetY;
+        up.localPosition = new Vector3(upPos.x, Mathf.Lerp(baseY, baseY + risingY, offset), upPos.z);
+        down.localPosition = new Vector3(downPos.x, Mathf.Lerp(baseY + risingY, baseY, offset), downPos.z);
     }
     
     // Focusing
@@ -895,11 +889,11 @@ public class MainUIController : Singleton<MainUIController>
         var fogColor = localStagePrefabs[targetIndex].fogColor;
         GraphicUtils.LerpColor(GlobalShaderProps.FogColor, fogColor, colorTime, this, fogMaterials.ToArray());
         
-        // Moving right, the stage being left is at targetIndex - 1. The arguments are swapped when
-        // passed on, so the target is the one that rises.
-        var upObject = modelTransforms[isRight ? targetIndex - 1 : targetIndex + 1];
-        var downObject = modelTransforms[targetIndex];
-        StartCoroutine(ModelTwistUpDown(downObject, upObject, isRight));
+        // Moving right, the stage being left is at targetIndex - 1. The target rises and the stage
+        // being left sinks.
+        var leavingModel = modelTransforms[isRight ? targetIndex - 1 : targetIndex + 1];
+        var targetModel = modelTransforms[targetIndex];
+        StartCoroutine(ModelTwistUpDown(targetModel, leavingModel, isRight));
     }
 
     IEnumerator ContainerMoving(int targetIndex, bool isRight)
@@ -910,8 +904,7 @@ public class MainUIController : Singleton<MainUIController>
         for (float t = 0f; t < moveTime; t += Time.deltaTime)
         {
             var lerpVal = Ease.EaseOutCubic(t, 0, zDelta, moveTime);
-            var changedPos = new Vector3(originPos.x, originPos.y, originPos.z + lerpVal);
-            spawnContainer.localPosition = changedPos;
+            spawnContainer.localPosition = new Vector3(originPos.x, originPos.y, originPos.z + lerpVal);
             yield return null;
         }
         // Snaps exactly to the final values after the loop, because the last eased frame stops
@@ -935,12 +928,10 @@ public class MainUIController : Singleton<MainUIController>
             // The rise, fall and twist are added to the starting pose rather than set to absolute
             // values, unlike UpandDown.
             var riseValue = Ease.EaseOutCubic(t, 0, risingY, moveTime);
-            var newUpOriginPos = new Vector3(upOriginPos.x, upOriginPos.y + riseValue, upOriginPos.z);
-            up.localPosition = newUpOriginPos;
+            up.localPosition = new Vector3(upOriginPos.x, upOriginPos.y + riseValue, upOriginPos.z);
 
             var descendValue = Ease.EaseOutCubic(t, 0, -risingY, moveTime);
-            var newDownOriginPos = new Vector3(downOriginPos.x, downOriginPos.y + descendValue, downOriginPos.z);
-            down.localPosition = newDownOriginPos;
+            down.localPosition = new Vector3(downOriginPos.x, downOriginPos.y + descendValue, downOriginPos.z);
 
             var twistValue = Ease.EaseOutCubic(t, 0, twistY, moveTime);
             if (isRight)

@@ -63,9 +63,9 @@ public class StageLockContainer : MonoBehaviour
 
         // The anchor points give the button positions for chapter 0; chapter i is shifted right by
         // unitX * i, so chapter 2 sits 1080 to the right.
-        Vector3 pos1 = UnlockPoint.anchoredPosition3D;
-        Vector3 pos2 = FreePlayPoint.anchoredPosition3D;
-        Vector3 pos3 = PlayBtnPoint.anchoredPosition3D;
+        Vector3 unlockPos = UnlockPoint.anchoredPosition3D;
+        Vector3 freePlayPos = FreePlayPoint.anchoredPosition3D;
+        Vector3 playBtnPos = PlayBtnPoint.anchoredPosition3D;
 
         if (chapterList == null)
         {
@@ -85,17 +85,17 @@ public class StageLockContainer : MonoBehaviour
             PlayBtns[i] = Instantiate(PlayBtnPrefab, container);
             CompletePrevChapterImages[i] = Instantiate(CompletePrevChapterPrefab, container);
 
-            RectTransform r1 = UnlockObjs[i].GetComponent<RectTransform>();
-            RectTransform r2 = FreePlayObjs[i].GetComponent<RectTransform>();
-            RectTransform r3 = PlayBtns[i].GetComponent<RectTransform>();
-            RectTransform r4 = CompletePrevChapterImages[i].GetComponent<RectTransform>();
+            RectTransform unlockRect = UnlockObjs[i].GetComponent<RectTransform>();
+            RectTransform freePlayRect = FreePlayObjs[i].GetComponent<RectTransform>();
+            RectTransform playBtnRect = PlayBtns[i].GetComponent<RectTransform>();
+            RectTransform completePrevChapterRect = CompletePrevChapterImages[i].GetComponent<RectTransform>();
 
-            r1.anchoredPosition3D = new Vector3(pos1.x + unitX * i, pos1.y, pos1.z);
-            r2.anchoredPosition3D = new Vector3(pos2.x + unitX * i, pos2.y, pos2.z);
-            r3.anchoredPosition3D = new Vector3(pos3.x + unitX * i, pos3.y, pos3.z);
+            unlockRect.anchoredPosition3D = new Vector3(unlockPos.x + unitX * i, unlockPos.y, unlockPos.z);
+            freePlayRect.anchoredPosition3D = new Vector3(freePlayPos.x + unitX * i, freePlayPos.y, freePlayPos.z);
+            playBtnRect.anchoredPosition3D = new Vector3(playBtnPos.x + unitX * i, playBtnPos.y, playBtnPos.z);
             // The locked-chapter image uses the play button's anchor, so both occupy the same
             // spot.
-            r4.anchoredPosition3D = new Vector3(pos3.x + unitX * i, pos3.y, pos3.z);         
+            completePrevChapterRect.anchoredPosition3D = new Vector3(playBtnPos.x + unitX * i, playBtnPos.y, playBtnPos.z);         
         }
 
         // All objects are created before any is set up, because InitChapterPlayBtns indexes the
@@ -294,9 +294,9 @@ public class StageLockContainer : MonoBehaviour
     public void UnlockAction(Chapter chapter, int uiOrder)
     {
         InitChapterPlayBtns(chapter);
-        AnimFinishAction dele = new AnimFinishAction(MainUITransition.BackToMain);
-        AnimFinishIndicator dele2 = new AnimFinishIndicator(MainUIController.UnlockIndicatorItem);
-        MainUIController.StageObjects[uiOrder].PlayPurchaseAnim(dele, dele2);
+        AnimFinishAction finishAction = new AnimFinishAction(MainUITransition.BackToMain);
+        AnimFinishIndicator finishIndicator = new AnimFinishIndicator(MainUIController.UnlockIndicatorItem);
+        MainUIController.StageObjects[uiOrder].PlayPurchaseAnim(finishAction, finishIndicator);
 
         SoundManager.Instance.PlaySoundOneTime(SoundManager.Instance.ChapterUnlock, transform.position);
         

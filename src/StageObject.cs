@@ -75,9 +75,9 @@ public class StageObject : MonoBehaviour
     }
 
     #region Purchased Animation
-    public void PlayPurchaseAnim(AnimFinishAction dele, AnimFinishIndicator dele2)
+    public void PlayPurchaseAnim(AnimFinishAction finishAction, AnimFinishIndicator finishIndicator)
     {
-        StartCoroutine(PurchaseAnim(dele, dele2));     
+        StartCoroutine(PurchaseAnim(finishAction, finishIndicator));     
     }
 
     /// <summary>
@@ -285,13 +285,13 @@ public class StageObject : MonoBehaviour
 
         if (CompleteRewardParent)
         {
-            var chap = Chapter.GetPrevChapter(ch.chapterID);
-            if (chap != null)
+            var prevChapter = Chapter.GetPrevChapter(ch.chapterID);
+            if (prevChapter != null)
             {
-                if (chap.IsClear())
+                if (prevChapter.IsClear())
                 {
-                    var data2 = BoardData.GetChapterCompleteRewardBoard(ch.chapterID);
-                    if(data2 == null)
+                    var rewardBoard = BoardData.GetChapterCompleteRewardBoard(ch.chapterID);
+                    if(rewardBoard == null)
                     {
                         CompleteRewardParent.SetActive(false);
                     }
@@ -304,7 +304,7 @@ public class StageObject : MonoBehaviour
                         {
                             Destroy(old.gameObject);
                         }
-                        GameObject rb = Instantiate(Resources.Load(data2.prefabPath) as GameObject, RewardBoardSpawnPosition);
+                        GameObject rb = Instantiate(Resources.Load(rewardBoard.prefabPath) as GameObject, RewardBoardSpawnPosition);
                         rb.GetComponent<Board>().ParticleOff();
                     }
                 }  

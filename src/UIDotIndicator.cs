@@ -31,18 +31,18 @@ public class UIDotIndicator : MonoBehaviour
         {
             GameObject go = Instantiate(DotPrefab, ownTransform);
             RectTransform rectTransform = go.GetComponent<RectTransform>();
-            UIDotComponent component = go.GetComponent<UIDotComponent>();
-            items[i] = component;
+            UIDotComponent dot = go.GetComponent<UIDotComponent>();
+            items[i] = dot;
 
-            component.SetImage(chapterList[i].isPurchased);            
+            dot.SetImage(chapterList[i].isPurchased);            
             
             float posX = startPos + i * ItemMargin;
             rectTransform.anchoredPosition3D = new Vector3(posX, 0, 0);
             // currIdx must be set before SetStages so that the right dot starts highlighted.
             if (i == currIdx)
-                component.SetAlpha(1f);
+                dot.SetAlpha(1f);
             else
-                component.SetAlpha(FadeAlpha);
+                dot.SetAlpha(FadeAlpha);
         }
     }
 
@@ -71,7 +71,7 @@ public class UIDotIndicator : MonoBehaviour
         }
     }
 
-    IEnumerator FadeAnimation(int targetIdx, bool isRight, float FadeTime)
+    IEnumerator FadeAnimation(int targetIdx, bool isRight, float fadeTime)
     {
         isMoving = true;
 
@@ -83,14 +83,14 @@ public class UIDotIndicator : MonoBehaviour
         else
             fadeIdx = targetIdx + 1;
 
-        for (float elapsedTime = 0f; elapsedTime < FadeTime; elapsedTime += Time.deltaTime)
+        for (float elapsedTime = 0f; elapsedTime < fadeTime; elapsedTime += Time.deltaTime)
         {
             // Rises from 0 to 1 - FadeAlpha, so the target goes from FadeAlpha to 1 while the old
             // dot drops from 1 toward FadeAlpha.
-            float finalAlpha = garvirel.Ease.EaseInCubic(elapsedTime, 0, 1 - FadeAlpha, FadeTime);
+            float easedAlpha = garvirel.Ease.EaseInCubic(elapsedTime, 0, 1 - FadeAlpha, fadeTime);
 
-            items[targetIdx].SetAlpha(FadeAlpha + finalAlpha);
-            items[fadeIdx].SetAlpha(1 - finalAlpha);
+            items[targetIdx].SetAlpha(FadeAlpha + easedAlpha);
+            items[fadeIdx].SetAlpha(1 - easedAlpha);
             yield return null;
         }
 

@@ -31,9 +31,9 @@ namespace MiveVex
             chapter = ch;
         }
 
-        public void SetSliderHandler(bool flag)
+        public void SetSliderHandler(bool visible)
         {
-            ProgressSlider.handleRect.gameObject.SetActive(flag);
+            ProgressSlider.handleRect.gameObject.SetActive(visible);
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace MiveVex
                 LockIcon.gameObject.SetActive(true);
             }
 
-            // If both fields are integers this is integer division, e.g. 300/500 gives 0, so the
+            // Both fields are integers, so this is integer division, e.g. 300/500 gives 0, and the
             // slider reads 0 until the goal is reached.
             ProgressSlider.value = chapter.highDistance / chapter.goalDistance;
             ChapterBtn.onClick.RemoveAllListeners();

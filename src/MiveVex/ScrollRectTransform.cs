@@ -45,14 +45,14 @@ namespace MiveVex
 
             for (int i = 0; i < chapterList.Count; i++)
             {
-                var obj = Instantiate(StageTitlePrefab, container);
-                var RT = obj.GetComponent<RectTransform>();
-                var comp = obj.GetComponent<StageItemComp>();
-                RT.anchoredPosition3D = new Vector3(origin.x + unitX * i, origin.y, origin.z);
+                var titleObject = Instantiate(StageTitlePrefab, container);
+                var titleRect = titleObject.GetComponent<RectTransform>();
+                var stageItem = titleObject.GetComponent<StageItemComp>();
+                titleRect.anchoredPosition3D = new Vector3(origin.x + unitX * i, origin.y, origin.z);
 
-                // comp 데이터 설정
+                // stageItem 데이터 설정
                 bool isNew = (chapterList[i].chapterID == 7) ? true : false;
-                comp.Init(chapterList[i].chapterName, chapterList[i].difficulty, isNew);
+                stageItem.Init(chapterList[i].chapterName, chapterList[i].difficulty, isNew);
             }
         }
 
@@ -102,15 +102,15 @@ namespace MiveVex
             {
                 // Easing always covers exactly one unit, so SnapTo moves one step regardless of
                 // how far targetIdx is.
-                float EasedX = garvirel.Ease.EaseInCubic(t, 0, unitX, SnapTime);
+                float easedX = garvirel.Ease.EaseInCubic(t, 0, unitX, SnapTime);
 
                 if (isRight)
                 {
-                    target.anchoredPosition = new Vector2(originX - EasedX, originY);
+                    target.anchoredPosition = new Vector2(originX - easedX, originY);
                 }
                 else
                 {
-                    target.anchoredPosition = new Vector2(originX + EasedX, originY);
+                    target.anchoredPosition = new Vector2(originX + easedX, originY);
                 }
                 yield return null;
             }
